@@ -1,0 +1,63 @@
+#region Using Directives
+
+using AdventureTools.Core;
+using AdventureTools.Core.ViewModel;
+using System.Collections.Generic;
+using AlviVik.XAMLUtilities;
+
+#endregion
+
+namespace AdventureTools.Monsters.ViewModel;
+
+/// <summary>
+/// Responsible for representing a filter on a set of monsters
+/// </summary>
+public class MonsterFilter : BaseUserObjectFilter<Monster, MonsterView, MonsterRole, MonsterKeyword>
+{
+    /// <summary>
+    /// Public and static so other filters over monsters can add the same Size, Origin and Leader
+    /// parts.
+    /// </summary>
+    public static void InitializeMonsterSpecificFilterParts(IList<FilterPart> parts)
+    {
+        parts.Add(new ReferencedObjectNameFilterPart<CreatureSize, CreatureSize>()
+        {
+            FilterPropertyName =nameof(MonsterView.Size),
+            Name = "Size",
+            ID = "Size",
+        });
+        parts.Add(new ReferencedObjectNameFilterPart<MonsterOrigin, MonsterOrigin>()
+        {
+            FilterPropertyName =nameof(MonsterView.Origin),
+            Name = "Origin",
+            ID = "Origin",
+        });
+        parts.Add(new ChoiceFilterPart<bool, bool>
+        {
+            FilterPropertyName = nameof(MonsterView.IsLeader),
+            Name = "Leader",
+            ID = "Leader",
+            Choices = EmptyYesNo(),
+        });
+    }
+
+    public MonsterFilter()
+    {
+        // Secondary Role is added before the shared parts, and its ID "SecondaryRole" is the name
+        // used in BottomPartNames.
+        Parts.Add(new ReferencedObjectNameFilterPart<GroupRole, GroupRole>()
+        {
+            FilterPropertyName = nameof(MonsterView.GroupRole),
+            Name = "Secondary Role",
+            ID = "SecondaryRole",
+
+        });
+        InitializeMonsterSpecificFilterParts(Parts);
+        // "Custom" and "Source" are presumably parts added by the base filter, since neither is
+        // added in this class.
+        TopPartNames = new[] { nameof(IMonsterView.Name), "Custom", nameof(Monster.Level) };
+        BottomPartNames = new[] { nameof(MonsterView.Role), nameof(MonsterView.Keywords), nameof(MonsterView.Size),
+            nameof(MonsterView.Origin), "SecondaryRole", "Leader", "Source", };
+
+    }
+}
