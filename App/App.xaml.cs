@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace AdventureTools.App
+{
+	public partial class App : Application
+	{
+	}
+}
