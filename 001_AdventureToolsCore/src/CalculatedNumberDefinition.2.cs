@@ -18,9 +18,8 @@ namespace AdventureTools.Core
 		public override CalculatedNumber CreateNew() { return new TCalculatedNumberType(); }
 		public virtual double? CalculateFinalValue(TCalculatedNumberType number)
 		{
-			// The default bonus is applied last, on top of the pure calculated value; a null
-			// result stays null.
-			var baseValue = number.DefaultBonus.AggregateValue(number, number.PureCalculatedValue);
+			// The default bonus is applied last, on top of the pure calculated value.
+			double? baseValue = number.DefaultBonus.AggregateValue(number, number.PureCalculatedValue);
 
 			if (baseValue.HasValue)
 			{

@@ -1,12 +1,18 @@
+using AlviVik.XAMLUtilities;
+
 namespace AdventureTools.Core
 {
-	public interface IHaveLevel
+	public interface IHaveLevel : IOwnedObject
 	{
 		int Level
 		{
 			get;
 			set;
 		}
+		/// <summary>
+		/// Nullable: some leveled objects carry no experience amount.
+		/// </summary>
+		int? ExperienceAmount { get; }
 	}
 
 	public static class LevelHelpers

@@ -182,7 +182,7 @@ namespace AdventureTools.Core.ViewModel
         {
             base.AttachToModel();
 
-            ResetCommand.Model.Owner = Model;
+            ((IOwnedObject)ResetCommand.Model).Owner = Model;
             Name = Model.Name;
         }
 

@@ -114,8 +114,8 @@ namespace AdventureTools.Core.ViewModel
         public static void InitializeMainObjectList(IOwnedObject owned, FilterableList filterable, string delete_description, string edit_description)
         {
             // Deletions ask for confirmation and are saved.
-            filterable.List.DeleteCommand.Save = true;
-            filterable.List.DeleteCommand.Prompt = true;
+            ((DeleteCommand)filterable.List.DeleteCommand).Save = true;
+            ((DeleteCommand)filterable.List.DeleteCommand).Prompt = true;
             filterable.List.ItemCommands.Add(new CommandView(filterable.List.EditCopyCommand));
             filterable.List.ItemCommands.Add(new CommandView(filterable.List.EditCommand) { Name = edit_description });
             filterable.List.ItemCommands.Add(new CommandView(Copy));

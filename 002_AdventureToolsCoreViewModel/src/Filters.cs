@@ -21,6 +21,8 @@ namespace AdventureTools.Core.ViewModel
         {
             AdditionalFieldTitle = "More Options...";
             Name = "Filter";
+            // Each part added from here on gets its object type and is listened to.
+            Parts.CollectionChanged += (s, e) => { foreach (FilterPart part in e.NewItems ?? new FilterPart[0]) AttachToParts(part); };
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ using AlviVik.XAMLUtilities;
 
 namespace AdventureTools.Core.ViewModel
 {
-    public abstract class RootEditableViewModel<TModelType> : EditableViewModel< TModelType>, AlviVik.XAMLUtilities.IRootEditableViewModel where TModelType : class, AlviVik.XAMLUtilities.IStoredModelObject, AlviVik.XAMLUtilities.IDataItem, AlviVik.XAMLUtilities.IOwnedObject, AlviVik.XAMLUtilities.IExportable, AlviVik.XAMLUtilities.INamedObject, IHaveLevel
+    public abstract class RootEditableViewModel<TModelType> : EditableViewModel< TModelType>, AlviVik.XAMLUtilities.IRootEditableViewModel, AlviVik.XAMLUtilities.IListedObject where TModelType : class, AlviVik.XAMLUtilities.IStoredModelObject, AlviVik.XAMLUtilities.IDataItem, AlviVik.XAMLUtilities.IOwnedObject, AlviVik.XAMLUtilities.IExportable, AlviVik.XAMLUtilities.INamedObject, IHaveLevel
     {
         RootEditableViewModel<TModelType> _ThingToEdit;
         public static PropertyUpdatePropertyData ThingToEditProperty = PropertyUpdateData.GetPropertyUpdateData(typeof(RootEditableViewModel<TModelType>), nameof(ThingToEdit));

@@ -61,6 +61,7 @@ namespace AdventureTools.Monsters
 			CombinedOriginProperty = PropertyUpdateData.GetPropertyUpdateData(typeof(Monster), "CombinedOrigin");
 			CombinedIsLeaderProperty = PropertyUpdateData.GetPropertyUpdateData(typeof(Monster), "CombinedIsLeader");
 			CombinedAlignmentProperty = PropertyUpdateData.GetPropertyUpdateData(typeof(Monster), "CombinedAlignment");
+			TemplateApplicationsProperty = PropertyUpdateData.GetPropertyUpdateData(typeof(Monster), "TemplateApplications");
 
 			// Registers CompendiumUrl as dependent on the inherited ID property, so a change of ID
 			// also raises a change for CompendiumUrl on Monster.
@@ -300,6 +301,31 @@ namespace AdventureTools.Monsters
 		private ObservableList<MonsterComponent> _Powers;
 		public static PropertyUpdatePropertyData PowersProperty;
 
+		/// <summary>
+		/// The powers once the monster's body is read.
+		/// </summary>
+		public ObservableList<MonsterComponent> BodyPowers
+		{
+			get
+			{
+				if (!IsBodyLoaded)
+					ModelRoots<MonsterData>.Instance.LoadBody(this);
+				return Powers;
+			}
+		}
+
+		/// <summary>
+		/// Templates applied to this monster.
+		/// </summary>
+		[Lazy]
+		public ObservableList<object> TemplateApplications
+		{
+			get => TemplateApplicationsProperty.GetPropertyValue(this, ref _TemplateApplications);
+			set => TemplateApplicationsProperty.UpdatePropertyValue(this, ref _TemplateApplications, value);
+		}
+		private ObservableList<object> _TemplateApplications;
+		public static PropertyUpdatePropertyData TemplateApplicationsProperty;
+
 		[DefinedCalculatedNumber]
 		[OwnedObject]
 		[NameObject]
@@ -363,7 +389,8 @@ namespace AdventureTools.Monsters
 			AC,
 			Fortitude,
 			Reflex,
-			Will
+			Will,
+			ArmorClass = AC
 		}
 
 		/// <summary>

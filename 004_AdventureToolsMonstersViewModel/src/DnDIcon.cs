@@ -64,11 +64,13 @@ public class DnDIcon : NotifyPropertyChangedBase
         basic ? $"{type} (basic)" : type;
 
     /// <summary>
-    /// Returns null for any identifier that is not in the map.
+    /// Returns null for any identifier that is not in the map, null included.
     /// </summary>
     public static string? GetIconText(string iconIdentifier)
     {
-        map.TryGetValue(iconIdentifier, out var ret);
+        string? ret = null;
+        if (iconIdentifier != null)
+            map.TryGetValue(iconIdentifier, out ret);
         return ret;
     }
 

@@ -22,19 +22,19 @@ public class MonsterFilter : BaseUserObjectFilter<Monster, MonsterView, MonsterR
     {
         parts.Add(new ReferencedObjectNameFilterPart<CreatureSize, CreatureSize>()
         {
-            FilterPropertyName =nameof(MonsterView.Size),
+            FilterPropertyName =nameof(Monster.Size),
             Name = "Size",
             ID = "Size",
         });
         parts.Add(new ReferencedObjectNameFilterPart<MonsterOrigin, MonsterOrigin>()
         {
-            FilterPropertyName =nameof(MonsterView.Origin),
+            FilterPropertyName =nameof(Monster.Origin),
             Name = "Origin",
             ID = "Origin",
         });
         parts.Add(new ChoiceFilterPart<bool, bool>
         {
-            FilterPropertyName = nameof(MonsterView.IsLeader),
+            FilterPropertyName = nameof(Monster.IsLeader),
             Name = "Leader",
             ID = "Leader",
             Choices = EmptyYesNo(),
@@ -56,8 +56,8 @@ public class MonsterFilter : BaseUserObjectFilter<Monster, MonsterView, MonsterR
         // "Custom" and "Source" are presumably parts added by the base filter, since neither is
         // added in this class.
         TopPartNames = new[] { nameof(IMonsterView.Name), "Custom", nameof(Monster.Level) };
-        BottomPartNames = new[] { nameof(MonsterView.Role), nameof(MonsterView.Keywords), nameof(MonsterView.Size),
-            nameof(MonsterView.Origin), "SecondaryRole", "Leader", "Source", };
+        BottomPartNames = new[] { nameof(Monster.Role), nameof(Monster.Keywords), nameof(Monster.Size),
+            nameof(Monster.Origin), "SecondaryRole", "Leader", "Source", };
 
     }
 }

@@ -9,6 +9,7 @@ using System.Windows.Markup;
 using System.Windows.Documents;
 using System.Windows.Controls;
 using AlviVik.XAMLUtilities;
+using AdventureTools.Core;
 using AdventureTools.Monsters.ViewModel;
 
 namespace AdventureTools.Monsters.ViewModel
@@ -67,6 +68,7 @@ namespace AdventureTools.Monsters.ViewModel
                 }
                 else if (Model.Action.EqualsInvariant("Immediate Interrupt") ||
                          Model.Action.EqualsInvariant("Immediate Reaction") ||
+                         Model.Action.EqualsInvariant("Opportunity") ||
                          Model.Action.EqualsInvariant("Opportunity Action"))
                 {
                     GroupHeader = "Triggered Actions";

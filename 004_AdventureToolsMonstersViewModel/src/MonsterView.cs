@@ -17,7 +17,7 @@ using AlviVik.XAMLUtilities;
 
 namespace AdventureTools.Monsters.ViewModel
 {
-    public class MonsterView : RootEditableViewModel<Monster>, IComparable, ICreateExpandedSummary
+    public class MonsterView : RootEditableViewModel<Monster>, IComparable, ICreateExpandedSummary, IMonsterView
     {
         static MonsterView()
         {
@@ -46,7 +46,7 @@ namespace AdventureTools.Monsters.ViewModel
             base.Model_Changed(e);
             // These derived properties read the model, so they are raised again on every model
             // change whatever property changed.
-            OnPropertyChanged("Level");
+            OnPropertyChanged("ModelLevel");
             OnPropertyChanged("GroupRole");
             OnPropertyChanged("RoleName");
         }
@@ -171,13 +171,13 @@ namespace AdventureTools.Monsters.ViewModel
 
             // One TransformedList is shared by every power group, so each body power is wrapped
             // once; each group only filters this list rather than building its own copy.
-            var combinedPowers = new TransformedList<IMonsterComponentView>(Model.BodyPowers, (o, old) => o is MonsterPower ? (IMonsterComponentView)new MonsterPowerView((MonsterPower)o) : new MonsterTraitView(o as MonsterTrait));
+            var combinedPowers = Model.BodyPowers.GetViewModel<IMonsterComponentView>(this, (o, old) => o is MonsterPower ? (IMonsterComponentView)new MonsterPowerView((MonsterPower)o) : new MonsterTraitView(o as MonsterTrait));
             foreach (string usage in usages)
             {
                 yield return this.CreateFilteredPowerView(combinedPowers, useHoldingPenCommand, usage);
             }
 
-            yield return new SinglePropertyMonsterDetailView(this.Model, "Tactics");
+            yield return new SinglePropertyMonsterDetailView(this.Model, "Tactics") { Owner = this };
         }
 
         private SummaryListViewModel CreateFilteredPowerView(TransformedList<IMonsterComponentView> powers, bool useHoldingPenCommand, string action)
@@ -196,9 +196,6 @@ namespace AdventureTools.Monsters.ViewModel
             {
                 yield return space;
             }
-            // The Tactics view is yielded a second time here, after the one already ending the
-            // body components.
-            yield return new SinglePropertyMonsterDetailView(this.Model, "Tactics");
         }
 
         protected override Monster CreateNewModel()
@@ -214,7 +211,7 @@ namespace AdventureTools.Monsters.ViewModel
             model.Level = 1;
             model.GroupRole.ReferencedID = AdventureTools.Core.GroupRole.Standard;
             model.SavingThrows.Add(new MonsterSavingThrow());
-            this.Name = "New Monster";
+            model.Name = "New Monster";
 
             return model;
         }

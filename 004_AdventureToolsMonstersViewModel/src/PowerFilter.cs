@@ -62,7 +62,7 @@ public class PowerFilter : NamedObjectFilter<MonsterComponent, IMonsterComponent
 
         Parts.Add(new ReferencedObjectNameFilterPart<MonsterRole, PrimaryRole>()
         {
-            FilterPropertyName = nameof(MonsterPowerView.Role),
+            FilterPropertyName = nameof(Monster.Role),
             ID = "Role",
             Name = "Monster Role",
             PropertyObjectGetter = GetMonster,
@@ -71,7 +71,7 @@ public class PowerFilter : NamedObjectFilter<MonsterComponent, IMonsterComponent
 
         Parts.Add(new ReferencedObjectNameFilterPart<MonsterKeyword, Keyword>()
         {
-            FilterPropertyName = nameof(MonsterPowerView.Keywords),
+            FilterPropertyName = nameof(Monster.Keywords),
             ID = "Keywords",
             Name = "Monster Keyword",
             PropertyObjectGetter = GetMonster,
@@ -80,7 +80,7 @@ public class PowerFilter : NamedObjectFilter<MonsterComponent, IMonsterComponent
 
         Parts.Add(new ReferencedObjectNameFilterPart<MonsterOrigin, MonsterOrigin>()
         {
-            FilterPropertyName = nameof(MonsterPowerView.Origin),
+            FilterPropertyName = nameof(Monster.Origin),
             Name = "Monster Origin",
             ID = "Origin",
             PropertyObjectGetter = GetMonster,
@@ -92,7 +92,7 @@ public class PowerFilter : NamedObjectFilter<MonsterComponent, IMonsterComponent
         {
             MinimumRangeValue = 1,
             MaximumRangeValue = 99,
-            FilterPropertyName = nameof(MonsterPowerView.Level),
+            FilterPropertyName = nameof(Monster.Level),
             Name = "Level",
             ID = "Level",
             PropertyObjectGetter = GetMonster,
@@ -102,7 +102,7 @@ public class PowerFilter : NamedObjectFilter<MonsterComponent, IMonsterComponent
         // The first choice is empty, so the filter can be left unset as well as set to yes or no.
         Parts.Add(new ChoiceFilterPart<bool, bool>
         {
-            FilterPropertyName = nameof(MonsterPowerView.IsLeader),
+            FilterPropertyName = nameof(Monster.IsLeader),
             Name = "Leader",
             ID = "Leader",
             Choices = EmptyYesNo(),
@@ -113,7 +113,7 @@ public class PowerFilter : NamedObjectFilter<MonsterComponent, IMonsterComponent
 
         Parts.Add(new ReferencedObjectNameFilterPart<SourceBook, SourceBook>()
         {
-            FilterPropertyName = nameof(MonsterPowerView.SourceBook),
+            FilterPropertyName = nameof(Monster.SourceBook),
             ID = "Source",
             Name = "Source",
             PropertyObjectGetter = GetMonster,
@@ -123,9 +123,9 @@ public class PowerFilter : NamedObjectFilter<MonsterComponent, IMonsterComponent
         // These names group the parts into the top and bottom areas; each must match a part ID, so
         // "Leader" and "Source" are written as literals to match those IDs.
         TopPartNames = new[] { nameof(IMonsterComponentView.Name), nameof(IMonsterComponentView.Type),
-            nameof(MonsterPowerView.Action), nameof(MonsterPowerView.Usage), };
-        BottomPartNames = new[] { nameof(MonsterPowerView.MonsterName), nameof(MonsterPowerView.Role),
-            nameof(MonsterPowerView.Keywords), nameof(MonsterPowerView.Origin), nameof(MonsterPowerView.Level),
+            nameof(MonsterPower.Action), nameof(MonsterPower.Usage), };
+        BottomPartNames = new[] { nameof(MonsterPowerView.MonsterName), nameof(Monster.Role),
+            nameof(Monster.Keywords), nameof(Monster.Origin), nameof(Monster.Level),
             "Leader", "Source", };
     }
 

@@ -3,6 +3,7 @@
 using AdventureTools.Core;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AlviVik.XAMLUtilities;
 
 #endregion

@@ -14,6 +14,11 @@ namespace AdventureTools.Monsters.ViewModel
 	public class StatsMonsterDetailView : MonsterDetailView, ICreateSummary, IViewID, IInitializeTextHost
 	{
 		#region Construction
+		public StatsMonsterDetailView()
+		: this(null)
+		{
+		}
+
 		public StatsMonsterDetailView(Monster model)
 		: base(model)
 		{

@@ -13,6 +13,11 @@ namespace AdventureTools.Monsters.ViewModel
 {
     public class SummaryMonsterDetailView : MonsterDetailView, ICreateSummary, IViewModel, IOwnedObject, INotifyPropertyChanged, IViewID, IInitializeTextHost
     {
+        public SummaryMonsterDetailView()
+          : this( null )
+        {
+        }
+
         public SummaryMonsterDetailView( Monster model )
           : base( model )
         {
@@ -233,13 +238,13 @@ namespace AdventureTools.Monsters.ViewModel
         {
             // Immunities, resistances and vulnerabilities share one paragraph. Each inline
             // supplies its own header and "; " lead-in, so the three stay in this order.
-            var phishToBind = new Paragraph( new Span() { Inlines = { CreateImmunitiesInline( options ), CreateVulnerabilityInline( "Resist", Model.CombinedResistances, Model.CombinedImmunities, options ), CreateVulnerabilityInline( "Vulnerability", Model.CombinedWeaknesses, Model.CombinedResistances, options ) } } );
+            var phishToBind = new Paragraph( new Span() { Inlines = { CreateImmunitiesInline( options ), CreateVulnerabilityInline( "Resist", Model.CombinedResistances, Model.CombinedImmunities, options ), CreateVulnerabilityInline( "Vulnerability", Model.CombinedWeaknesses, Model.CombinedResistances, options, Model.CombinedImmunities ) } } );
             // The paragraph is shown only while at least one of the three combined lists has
             // items, which avoids an empty line in the stat block.
             return phishToBind.BindIsVisible( this, "Model." + nameof( Model.CombinedResistances ) + ".Count", "Model." + nameof( Model.CombinedWeaknesses ) + ".Count", "Model." + nameof( Model.CombinedImmunities ) + ".Count" );
         }
 
-        private Inline CreateVulnerabilityInline(string header, ObservableList<CreatureSusceptibility<PowerKeyword>> _list, IObservableList precedingList, SummaryOptions options)
+        private Inline CreateVulnerabilityInline(string header, ObservableList<CreatureSusceptibility<PowerKeyword>> _list, IObservableList precedingList, SummaryOptions options, params IObservableList[] earlierLists)
         {
             return _list.ToSpan( o =>
             {
@@ -248,9 +253,9 @@ namespace AdventureTools.Monsters.ViewModel
 
                 if ( list.Count > 0 )
                 {
-                    // A leading "; " is added only when the list before this one has entries, so
+                    // A leading "; " is added only when a list before this one has entries, so
                     // the Resist and Vulnerability groups are separated from what precedes them.
-                    if ( precedingList.Count > 0 )
+                    if ( precedingList.Count > 0 || earlierLists.Any( l => l.Count > 0 ) )
                         runs.Add( new Run( "; " ) );
                     
                     // An amount of 0 or no value maps to null, so the entry shows just the

@@ -52,13 +52,25 @@ namespace AlviVik.XAMLUtilities
 		/// separately.
 		/// </summary>
 		ExportAll		= HandleHeader | HandleBody | Export,
-		Information		= 0x8
+		Information		= 0x8,
+		Clipboard		= 0x10,
+		Internal_Input	= 0x20,
+		Internal_Output	= 0x40,
+		QuickBuild		= 0x80,
+		XAMLLogFile		= 0x100,
+		XAMLDatastore	= 0x200,
+		File			= HandleHeader | HandleBody | Export,
+		FileAndInternal_Output = File | Internal_Output,
+		AllowRead		= HandleHeader | Export,
+		AllowWrite		= HandleBody | Export,
 	}
 	public enum SummaryMode
 	{
 		Summary,
 		DetailedSummary,
 		Export,
+		Document,
+		Smaller,
 	};
 	public enum TextAttributeType
 	{

@@ -217,7 +217,7 @@ namespace AlviVik.XAMLUtilities
         /// <summary>
         /// Returns a copy of <paramref name="header"/> with a space at the end preceding <paramref name="content"/>, or null if <paramref name="content"/> is null
         /// </summary>
-        public static Inline Header(string header, Inline content)
+        public static Inline Header(this string header, Inline content)
         {
             return Header(new Bold(StringHelpers.ToRun(string.Format("{0} ", header))), content);
         }
@@ -225,7 +225,7 @@ namespace AlviVik.XAMLUtilities
         /// <summary>
         /// Returns a span containing <paramref name="header"/> and <paramref name="content"/> with one space, or null if <paramref name="content"/> is null
         /// </summary>
-        public static Inline Header(Inline header, Inline content)
+        public static Inline Header(this Inline header, Inline content)
         {
             if (content == null) return content;
 
@@ -235,7 +235,7 @@ namespace AlviVik.XAMLUtilities
         /// <summary>
         /// Returns an inline object consisting of non-null <paramref name="inlines"/> concatenated together by line breaks
         /// </summary>
-        public static Span JoinLines(params Inline[] inlines)
+        public static Span JoinLines(this Inline[] inlines)
         {
             return JoinEntries(() => new LineBreak(), inlines);
         }
@@ -269,6 +269,23 @@ namespace AlviVik.XAMLUtilities
             if (sum.Inlines.Count == 0) return null;
 
             return sum;
+        }
+
+        /// <summary>
+        /// Each item converted, with the blanks around them filled: blank(default, first) before
+        /// the first item, blank(a, b) between neighbours and blank(last, default) after the last;
+        /// with no items, only blank(default, default).
+        /// </summary>
+        public static IEnumerable<Inline> FillBlanks<T>(this IEnumerable<T> items, Func<T, Inline> convert, Func<T, T, Inline> blank)
+        {
+            T previous = default(T);
+            foreach (T item in items)
+            {
+                yield return blank(previous, item);
+                yield return convert(item);
+                previous = item;
+            }
+            yield return blank(previous, default(T));
         }
 
         /// <summary>
@@ -374,7 +391,7 @@ namespace AlviVik.XAMLUtilities
         /// <summary>
         /// Gets whether a block is shown within its parent section
         /// </summary>
-        public static bool GetIsVisible(Block obj)
+        public static bool GetIsVisible(this Block obj)
         {
             return (bool)obj.GetValue(IsVisibleProperty);
         }

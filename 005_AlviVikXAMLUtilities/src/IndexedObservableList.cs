@@ -57,6 +57,12 @@ namespace AlviVik.XAMLUtilities
 			base.RemoveItem(index);
 		}
 
+		protected override void ClearItems()
+		{
+			byId.Clear();
+			base.ClearItems();
+		}
+
 		public TElementType FindByID(string id)
 		{
 			if (id != null)

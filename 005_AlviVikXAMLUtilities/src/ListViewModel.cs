@@ -107,7 +107,7 @@ namespace AlviVik.XAMLUtilities
             // This subscription is what routes change notifications to Model_CollectionChanged,
             // which keeps SameAfterReset current.
             ModelProperty.AddPropertyStores(typeof(ListViewModel), new ListenForCollectionChangedAttribute() { Weak = true });
-            DefaultViewCreator = () => new ControlItemsControl();
+            DefaultViewCreator = () => new ContentItemsControl();
         }
         #endregion
 

@@ -612,8 +612,8 @@ namespace AlviVik.XAMLUtilities
             {
                 useOfficial = stored.IsOfficial;
             }
-            // Once the body is read it returns early without setting IsBodyLoaded here; the flag
-            // is set directly only when there is nothing to load.
+            // The flag is set before the read, so body properties read during it do not load
+            // again, and a missing body file is not looked for again.
             if (rootOwner != null && !rootOwner.IsBodyLoaded)
             {
                 string name = rootOwner.GetType().Name;
@@ -623,6 +623,7 @@ namespace AlviVik.XAMLUtilities
                 }
                 DataSerializer.ExecuteSerializationSession(this, GetConfig(name).ListLoader, name, useOfficial, SerializationMode.HandleHeader, () =>
                 {
+                    rootOwner.IsBodyLoaded = true;
                     DataSerializer.CurrentContext.CurrentIndexable = rootOwner;
                     IDataItem dataItem = rootOwner as IDataItem;
                     XPathNavigator nav = DataSerializer.CurrentContext.ListLoader.LoadDocument(Path.Combine(DataSerializer.CurrentContext.StreamName, dataItem.ID));

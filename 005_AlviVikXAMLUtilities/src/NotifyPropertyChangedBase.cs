@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Xml.Serialization;
 
@@ -78,6 +79,28 @@ namespace AlviVik.XAMLUtilities
 		  {
 		     var propertyUpdatePropertyData = PropertyUpdateData.GetPropertyUpdateData(typeof(TOwnerType), propertyName);
 		     return propertyUpdatePropertyData.UpdatePropertyValue(this, ref currentValue, newValue);
+		  }
+
+		  /// <summary>
+		  /// Goes through the stores of the named property of the owner's type (the one of this
+		  /// value type when a derived type hides it); a name with no property just assigns and
+		  /// notifies.
+		  /// </summary>
+		  public bool UpdatePropertyValue<TValueType>(string propertyName, ref TValueType currentValue, TValueType newValue)
+		  {
+		     var propertyUpdatePropertyData = PropertyUpdateData.FindPropertyUpdateData(this.DataSourceOwner.GetType(), propertyName, typeof(TValueType));
+		     if (propertyUpdatePropertyData != null)
+		        return propertyUpdatePropertyData.UpdatePropertyValue(this, ref currentValue, newValue);
+		     if (Object.Equals(currentValue, newValue))
+		        return false;
+		     currentValue = newValue;
+		     this.OnPropertyChanged(propertyName);
+		     return true;
+		  }
+
+		  public bool UpdatePropertyValue<TValueType>(ref TValueType currentValue, TValueType newValue, [CallerMemberName] string propertyName = null)
+		  {
+		     return this.UpdatePropertyValue<TValueType>(propertyName, ref currentValue, newValue);
 		  }
 
 	}

@@ -25,7 +25,7 @@ namespace AlviVik.XAMLUtilities
 			}
 			else if (data != null)
 			{
-				text = Convert.ToString(data);
+				text = Convert.ToString(data, CultureInfo.InvariantCulture);
 			}
 			// Convert.ToString gives "True"/"False"; lowercasing matches the xsd:boolean form.
 			if (data is Boolean)

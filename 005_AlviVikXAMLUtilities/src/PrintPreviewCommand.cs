@@ -10,7 +10,6 @@ namespace AlviVik.XAMLUtilities
 	using System.Windows.Threading;
 	using System.Windows.Xps;
 	using Microsoft.Win32;
-	using Utility;
 
 	/// <summary>
 	/// Prints the command parameter, or else the owner's Model or CurrentState. Objects that create
@@ -79,7 +78,7 @@ namespace AlviVik.XAMLUtilities
 
 				if (objectToPrint is ICreateSummary)
 				{
-					var p = ObjectExport.GetExportDocument((ICreateSummary)objectToPrint, new SummaryOptions(SummaryMode.Export));
+					var p = ObjectExport.GetExportDocument((ICreateSummary)objectToPrint, new SummaryOptions(SummaryMode.Export), area.ExtentWidth - margin.Left - margin.Right);
 
 					var paginator = ((IDocumentPaginatorSource)p).DocumentPaginator;
 					paginator.PageSize = new Size(area.ExtentWidth, area.ExtentHeight);

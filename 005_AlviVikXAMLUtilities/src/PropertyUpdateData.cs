@@ -82,7 +82,7 @@ namespace AlviVik.XAMLUtilities
 			PropertyUpdatePropertyData propData = TryGetPropertyUpdateData(typeData, propertyName);
 			if (propData == null)
 			{
-				PropertyInfo pInfo = typeData.Type.GetProperty(propertyName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				PropertyInfo pInfo = FindProperty(typeData.Type, propertyName, null);
 				if (pInfo == null)
 					return null;
 				if (pInfo.DeclaringType == typeData.Type)
@@ -92,6 +92,39 @@ namespace AlviVik.XAMLUtilities
 			}
 			return propData;
 		}
+		/// <summary>
+		/// The most derived property of that name, walking up from the type one level at a time so
+		/// a property hidden with new is no ambiguity; with a value type given, the most derived
+		/// one of exactly that type is preferred.
+		/// </summary>
+		static PropertyInfo FindProperty(Type type, string propertyName, Type valueType)
+		{
+			PropertyInfo first = null;
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				PropertyInfo pInfo = t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(p => p.Name == propertyName && p.GetIndexParameters().Length == 0);
+				if (pInfo == null)
+					continue;
+				if (valueType == null || pInfo.PropertyType == valueType)
+					return pInfo;
+				if (first == null)
+					first = pInfo;
+			}
+			return first;
+		}
+		public static PropertyUpdatePropertyData FindPropertyUpdateData(Type ownerType, string propertyName, Type valueType)
+		{
+			var key = Tuple.Create(ownerType, propertyName, valueType);
+			PropertyUpdatePropertyData propData;
+			if (!namedCache.TryGetValue(key, out propData))
+			{
+				PropertyInfo pInfo = FindProperty(ownerType, propertyName, valueType);
+				namedCache[key] = propData = pInfo == null ? null : GetPropertyUpdateData(pInfo.DeclaringType, propertyName);
+			}
+			return propData;
+		}
+		static Dictionary<Tuple<Type, string, Type>, PropertyUpdatePropertyData> namedCache = new Dictionary<Tuple<Type, string, Type>, PropertyUpdatePropertyData>();
 		public static PropertyStorageAttribute[] GetPropertyStores(Type ownerType, string propertyName)
 		{
 			PropertyUpdatePropertyData propData = GetPropertyUpdateData(ownerType, propertyName);
@@ -265,9 +298,7 @@ namespace AlviVik.XAMLUtilities
 		/// </summary>
 		public TValueType GetPropertyValue<TValueType>( IDataSource dataSource, ref TValueType value)
 		{
-			// The lookup uses the data source's own type here, not that of the data source's
-			// owner.
-			ClassSpecificPropertyUpdatePropertyData data = GetClassSpecificData(dataSource.GetType());
+			ClassSpecificPropertyUpdatePropertyData data = GetClassSpecificData(dataSource.DataSourceOwner.GetType());
 			PropertyStorageAttribute[] pstores = data.FinalGetPropertyStores;
 			TValueType newValue = value;
 			for (int i = 0; i < pstores.Length; i++)

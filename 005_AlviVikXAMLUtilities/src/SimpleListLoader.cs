@@ -37,8 +37,9 @@ namespace AlviVik.XAMLUtilities
 						return RootListLoader.PostProcessList<TElementType>(((IEnumerable)returnedObject).OfType<TElementType>().ToArray());
 					}
 				}
-				catch (Exception)
+				catch (Exception e)
 				{
+					System.Diagnostics.Trace.TraceError("List {0} not loaded: {1}", name, e);
 					return null;
 				}
 				return null;

@@ -35,7 +35,7 @@ namespace AlviVik.XAMLUtilities
       IObservableList o_list = Model as IObservableList;
       if (o_list != null)
       {
-        yield return TransformedListHelpers.GetSummaryBlock(ListView, options);
+        yield return TransformedListHelpers.GetSummaryBlock(ListView as IObservableList ?? o_list, options);
       }
 
       else if (items != null)
@@ -50,8 +50,8 @@ namespace AlviVik.XAMLUtilities
     public Section InitializeHost(Section host, SummaryOptions options)
     {
       // The section is hidden when the list view has no items, and its content is wrapped in a
-      // table.
-      FormattingHelpers.BindIsVisible(host, null, "Model.ListView.Count");
+      // table. The path starts at this list, the DataContext of the host section.
+      FormattingHelpers.BindIsVisible(host, null, "ListView.Count");
       FormattingHelpers.SetWrapInTable(host, true);
       return host;
     }

@@ -10,7 +10,7 @@ namespace AlviVik.XAMLUtilities
         /// A null count leaves that UniformGrid property unset, so the grid works that dimension
         /// out from its child count.
         /// </summary>
-        public static FrameworkElementFactory Uniform(int? columns, int? rows)
+        public static FrameworkElementFactory Uniform(int? columns = null, int? rows = null)
         {
             FrameworkElementFactory panel = new FrameworkElementFactory(typeof(UniformGrid));
             if (columns.HasValue) panel.SetValue(UniformGrid.ColumnsProperty, columns.Value);

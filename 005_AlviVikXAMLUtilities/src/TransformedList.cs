@@ -40,6 +40,11 @@ namespace AlviVik.XAMLUtilities
 			}
 		}
 
+		public TransformedList(IObservableList sourceList, Func<object, TElementType, TElementType> transform)
+			: this(sourceList, transform, null, null, null)
+		{
+		}
+
 		public TransformedList(IObservableList sourceList, Func<object, TElementType, TElementType> transform,
 			Func<TElementType, object, object> untransform, Action<TransformedList<TElementType>, TElementType> add, Action<TransformedList<TElementType>, TElementType> remove)
 		{
@@ -86,13 +91,21 @@ namespace AlviVik.XAMLUtilities
 		{
 			Update(true, () =>
 			{
+				// With no transform for this direction (a one-way list), only removals are pushed.
+				if (transform == null && e.Action != NotifyCollectionChangedAction.Remove)
+					return;
 				switch (e.Action)
 				{
 					case NotifyCollectionChangedAction.Add:
 						for (int i = 0; i < e.NewItems.Count; i++)
 						{
-							// PadAndInsert allows a start index past the current end of this list.
-							target.PadAndInsert(i + e.NewStartingIndex, transform((TSourceElement)source[i + e.NewStartingIndex], default(TTargetElement)));
+							// PadAndInsert allows a start index past the current end of this list;
+							// within the list the item is inserted, not put in place of another.
+							var added = transform((TSourceElement)source[i + e.NewStartingIndex], default(TTargetElement));
+							if (i + e.NewStartingIndex < target.Count)
+								target.Insert(i + e.NewStartingIndex, added);
+							else
+								target.PadAndInsert(i + e.NewStartingIndex, added);
 						}
 						break;
 					case NotifyCollectionChangedAction.Remove:

@@ -69,7 +69,7 @@ namespace AlviVik.XAMLUtilities
 			return GetViewModel<TElementType>(list, owner, (a) => { });
 		}
 
-		public static TransformedList<TElementType> GetViewModel<TElementType>(this IObservableList list, object owner, Action<TElementType> add)
+		public static TransformedList<TElementType> GetViewModel<TElementType>(this IObservableList list, object owner, Action<TElementType> viewSetup)
 			where TElementType : IWrapperViewModel
 		{
 			return GetViewModel<TElementType>(list, owner, (sourceElement, oldView) =>
@@ -85,7 +85,7 @@ namespace AlviVik.XAMLUtilities
 						// TElementType needs a constructor that takes the source element.
 						return (TElementType)Activator.CreateInstance(typeof(TElementType), sourceElement);
 					}
-				}, add);
+				}, viewSetup);
 		}
 
 		public static TransformedList<TElementType> GetViewModel<TElementType>(this IObservableList list, object owner, Func<object, TElementType, TElementType> create)
