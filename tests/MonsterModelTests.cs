@@ -5,31 +5,54 @@ using AdventureTools.Core;
 using AdventureTools.Monsters;
 using AlviVik.XAMLUtilities;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
+	/// <summary>
+	/// Monster model parts that load under Mono. Monster itself (Pair&lt;Color,…&gt; fields) and every
+	/// calculated number (CalculatedNumberDefinition.GetFormulaBlock returns WPF Blocks) need
+	/// PresentationCore/PresentationFramework, so the stat-block calculations cannot run here.
+	/// </summary>
 	public class MonsterModelTests
 	{
-		ITestOutputHelper o;
-		public MonsterModelTests(ITestOutputHelper o) { this.o = o; }
 		static MonsterModelTests()
 		{
 			var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
 			while (!Directory.Exists(Path.Combine(dir.FullName, "App", "Data")))
 				dir = dir.Parent;
 			ModelRoot.GlobalConfig.DataRoot = Path.Combine(dir.FullName, "App", "Data");
+			ModelRoots<MonsterData>.EnsureInstance();
 		}
 
 		[Fact]
-		public void Probe1()
+		public void ShippedRolesLoadAsMonsterRolesIntoThePrimaryRoleList()
 		{
-			try { var r = ModelRoots<CoreData>.Instance.GroupRoles; o.WriteLine("gr " + r.Count); var k = ModelRoots<CoreData>.Instance.PrimaryRoles; o.WriteLine("pr " + k.Count); } catch (Exception e) { o.WriteLine("gr: " + e); }
-			try { ModelRoots<MonsterData>.EnsureInstance(); o.WriteLine("md ok"); } catch (Exception e) { o.WriteLine("md: " + e); }
-			try { var t = ModelRoots.GetAllKnownTypes().ToList(); o.WriteLine("kt " + t.Count); } catch (Exception e) { o.WriteLine("kt: " + e); }
-			try { var d = ModelRoots<CoreData>.Instance.CalculatedNumberDefinitions; o.WriteLine("defs " + d.Count + " " + string.Join(",", d.Select(x => x.GetType().Name + ":" + x.ID))); } catch (Exception e) { o.WriteLine("defs: " + e); }
-			try { var r = ModelRoots<CoreData>.Instance.PrimaryRoles; o.WriteLine("roles " + string.Join(",", r.Select(x => x.GetType().Name + ":" + x.ID + ":" + ((x as MonsterRole)?.DefenseBonuses.Count)))); } catch (Exception e) { o.WriteLine("roles: " + e); }
-			try { var p = new MonsterPower { Name = "x" }; p.Attacks.Add(new MonsterAttack()); var n = new MonsterPowerAttackNumber(); p.Attacks[0].AttackBonuses.Add(n); o.WriteLine("power ok " + n.Defense.ReferencedID + " " + (n.Defense.ReferencedObject?.ID) + " " + p.Attacks[0].Hit.Name); } catch (Exception e) { o.WriteLine("power: " + e); }
+			var roles = ModelRoots<CoreData>.Instance.PrimaryRoles;
+			Assert.All(roles, r => Assert.IsType<MonsterRole>(r));
+			var soldier = (MonsterRole)roles.FindByID("6");
+			Assert.Equal("AB1", soldier.PrimaryAbilityScore);
+			Assert.Equal(16, soldier.DefenseBonuses["DE5"]);
+			Assert.Equal(7, soldier.AttackBonuses["ADE5"]);
+			Assert.Equal(8, soldier.HitPointsPerLevel);
+			// Every role (also the default "99") carries all four defenses and attack bonuses,
+			// which the defense and attack-bonus definitions index without a check.
+			var ids = new[] { "DE5", "DE1", "DE2", "DE3" };
+			Assert.All(roles.Cast<MonsterRole>(), r => Assert.All(ids, id => Assert.True(r.DefenseBonuses.ContainsKey(id) && r.AttackBonuses.ContainsKey("A" + id))));
+			Assert.Contains("natural", ObjectReference<MonsterOrigin>.GetObjectList().Select(o => o.Name.ToLowerInvariant()));
+		}
+
+		[Fact]
+		public void ClonedPowerIsAnIndependentCopyOwningItsKeywords()
+		{
+			var power = new MonsterPower { Name = "Claw", Action = "Standard", Usage = "Recharge", UsageDetails = "5 6", IsBasic = true };
+			power.Keywords.Add(new ObjectReference<PowerKeyword, Keyword>() { ReferencedID = "x" });
+			var copy = (MonsterPower)ListHelpers.Clone(power);
+			Assert.NotSame(power, copy);
+			Assert.Equal(new object[] { "Claw", "Standard", "Recharge", "5 6", true }, new object[] { copy.Name, copy.Action, copy.Usage, copy.UsageDetails, copy.IsBasic });
+			Assert.Single(copy.Keywords);
+			Assert.NotSame(power.Keywords[0], copy.Keywords[0]);
+			Assert.Equal("x", copy.Keywords[0].ReferencedID);
+			Assert.Same(copy, copy.Keywords[0].Owner);
 		}
 	}
 }

@@ -6,6 +6,9 @@ using AdventureTools.Core;
 using AlviVik.XAMLUtilities;
 using Xunit;
 
+// The program's static caches (model roots, type data) are not made for threads; tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
 	public class SerializationTests

@@ -1,28 +1,22 @@
-using System;
 using AdventureTools.Core;
-using AdventureTools.Core.ViewModel;
-using AdventureTools.Monsters;
-using AdventureTools.Monsters.ViewModel;
-using AlviVik.XAMLUtilities;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
+	/// <summary>
+	/// The 002/004 view models derive from types whose signatures use PresentationCore or
+	/// PresentationFramework (EditableViewModel.Header, Filter.BottomFieldVisibility, Monster's
+	/// colour pairs), so under Mono only the model-side rules they share can run.
+	/// </summary>
 	public class ViewModelTests
 	{
-		readonly ITestOutputHelper o;
-		public ViewModelTests(ITestOutputHelper o) { this.o = o; }
-
-		void Try(string n, Action a) { try { a(); o.WriteLine(n + " ok"); } catch (Exception e) { o.WriteLine(n + " FAIL " + e.GetType().Name + " " + e.Message + " " + e.StackTrace); } }
-
 		[Fact]
-		public void Probe()
+		public void AdjustmentChoicesShowSignedBonus()
 		{
-			Try("bonus", () => { o.WriteLine(new AddNumberBonus { Name = "Elite", Value = 2 }.DisplayName + new AddNumberBonus { Value = 0 }.DisplayValue+ new AddNumberBonus { Value = -1 }.DisplayValue); });
-			Try("vmb", () => { var v = new ViewModelBase<MonsterPower>(new MonsterPower { Action = "Minor" }); o.WriteLine(((MonsterPower)v.Model).Action); });
-			Try("part", () => { var p = new PartialMatchStringFilterPart { FilterPropertyName = "Action", Text = "min" }; o.WriteLine("" + p.FilterObject(new ViewModelBase<MonsterPower>(new MonsterPower { Action = "Minor" }))); });
-			Try("appstate", () => { var a = new ApplicationState(); bool? s = null; o.WriteLine("" + a.ConfirmClose(ref s)); });
+			// The editors list adjustments by DisplayName, formatted with NumberFormat.BonusFormat.
+			Assert.Equal("Elite (+2)", new AddNumberBonus { Name = "Elite", Value = 2 }.DisplayName);
+			Assert.Equal("+0", new AddNumberBonus { Value = 0 }.DisplayValue);
+			Assert.Equal("-1", new AddNumberBonus { Value = -1 }.DisplayValue);
 		}
 	}
 }

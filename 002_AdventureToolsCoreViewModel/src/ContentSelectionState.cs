@@ -197,8 +197,9 @@ namespace AdventureTools.Core.ViewModel
             }
             else if (save == false)
             {
+                // The user has answered already: end the edit without the cancel button's own prompt.
                 var cancelCommand = Commands[2] as CommandView;
-                cancelCommand.Model.Execute(cancelCommand.Parameter);
+                cancelCommand.Model.Execute(new TransactionParameter { EndTransaction = true });
             }
 
             if (save != null && save.HasValue)

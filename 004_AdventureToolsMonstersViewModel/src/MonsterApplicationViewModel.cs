@@ -23,7 +23,7 @@ namespace AdventureTools.Monsters.ViewModel
 		/// </summary>
 		public MonsterApplicationViewModel()
 		{
-			ApplicationHeader = new ApplicationHeaderViewModel("Monster Builder");
+			ApplicationHeader = new ApplicationHeaderViewModel("Monsters");
 			ViewID = "MonsterApplication";
 			Monsters = new MonsterListState();
 			Powers = new PowerLibraryState();

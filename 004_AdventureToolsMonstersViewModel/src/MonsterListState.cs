@@ -86,7 +86,7 @@ namespace AdventureTools.Monsters.ViewModel
 			{
 				PopulateDefaultCurrentState();
 			}
-			var view = new MonsterView { Owner = browse };
+			var view = new MonsterView { Owner = browse, ParentList = monsters.List.Model as System.Collections.IList };
 			view.Model = (Monster)ListHelpers.CreateNewObject(view, null);
 			monsters.List.EditCopyCommand.Execute(view);
 		}

@@ -257,9 +257,19 @@ namespace AlviVik.XAMLUtilities
 		/// </summary>
 		private static void ScanTypes()
 		{
-			foreach (Type type in ModelRoots.GetAllKnownTypes().ToArray())
+			foreach (ModelRoot root in ModelRoots.GetAllModelRoots().ToArray())
 			{
-				if (scannedKnownTypes.Add(type))
+				IList<Type> knownTypes;
+				try
+				{
+					knownTypes = root.GetKnownTypes();
+				}
+				catch (TypeLoadException)
+				{
+					// A root naming a type that cannot be loaded here; its types are found below.
+					continue;
+				}
+				foreach (Type type in knownTypes.Where(t => scannedKnownTypes.Add(t)))
 				{
 					AddType(type, true);
 				}
