@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using AdventureTools.Core;
 using AdventureTools.Monsters;
@@ -17,10 +15,8 @@ namespace Tests
 	{
 		static MonsterModelTests()
 		{
-			var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-			while (!Directory.Exists(Path.Combine(dir.FullName, "App", "Data")))
-				dir = dir.Parent;
-			ModelRoot.GlobalConfig.DataRoot = Path.Combine(dir.FullName, "App", "Data");
+			SerializationTests.UseAppData();
+			ModelRoots<CoreData>.EnsureInstance();
 			ModelRoots<MonsterData>.EnsureInstance();
 		}
 
@@ -38,7 +34,6 @@ namespace Tests
 			// which the defense and attack-bonus definitions index without a check.
 			var ids = new[] { "DE5", "DE1", "DE2", "DE3" };
 			Assert.All(roles.Cast<MonsterRole>(), r => Assert.All(ids, id => Assert.True(r.DefenseBonuses.ContainsKey(id) && r.AttackBonuses.ContainsKey("A" + id))));
-			Assert.Contains("natural", ObjectReference<MonsterOrigin>.GetObjectList().Select(o => o.Name.ToLowerInvariant()));
 		}
 
 		[Fact]

@@ -117,7 +117,7 @@ namespace AdventureTools.Core
 					double remainder = dicePartAverage - Math.Truncate(dicePartAverage);
 					if (DiceQuantity == 0)
 					{
-						DamageConstant.CalculatedValue = damageAmount - (DamageConstant.CalculatedValue ?? 0);
+						DamageConstant.CalculatedValue = damageAmount;
 					}
 					else
 					{

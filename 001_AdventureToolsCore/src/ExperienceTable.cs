@@ -42,7 +42,7 @@ namespace AdventureTools.Core
 
         public int? LookupValue(int level, string groupRole)
         {
-            // Clamps to the stored range; with no entries this gives int.MaxValue.
+            // Clamps to the stored range; with no entries this gives int.MinValue.
             level = Math.Min(HighestLevel, Math.Max(LowestLevel, level));
             int foundValue;
             if (Values.TryGetValue(new KeyValuePair<int, string>(level, groupRole), out foundValue))

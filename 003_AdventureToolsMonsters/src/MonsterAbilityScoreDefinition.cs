@@ -33,15 +33,20 @@ namespace AdventureTools.Monsters
             AddRecalculatePropertyListener(number, GetOwner(number), "Level");
             AddRecalculatePropertyListener(number, GetOwner(number), "CombinedIsLeader");
             // These three properties are the whole input to the score and must match the detach
-            // list.
-            AddRecalculatePropertyListener(number, GetOwner(number), "Role");
+            // list. The role is watched on its reference, which changes in place when another role
+            // is picked.
+            var m = GetOwner(number) as Monster;
+            if (m != null)
+                AddRecalculatePropertyListener(number, m.Role, "ReferencedObject");
         }
 
         public override void DetachFromOwnerOverride(AbilityScoreNumber number, ICoreGameObject owner)
         {
             RemoveRecalculatePropertyListener(number, owner, "Level");
             RemoveRecalculatePropertyListener(number, owner, "CombinedIsLeader");
-            RemoveRecalculatePropertyListener(number, owner, "Role");
+            var m = owner as Monster;
+            if (m != null)
+                RemoveRecalculatePropertyListener(number, m.Role, "ReferencedObject");
         }
     }
 }

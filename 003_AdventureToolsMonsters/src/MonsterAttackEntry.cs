@@ -54,6 +54,17 @@ namespace AdventureTools.Monsters
 			set { DamageProperty.UpdatePropertyValue(this, ref _Damage, value); }
 		}
 
+		/// <summary>
+		/// A new entry deals no damage until a damage type is picked, so blank hit, miss and effect
+		/// blocks stay hidden in the summary.
+		/// </summary>
+		protected DamageValue CreateDamage()
+		{
+			var damage = new DamageValue();
+			damage.AverageDamage.Type = "None";
+			return damage;
+		}
+
 		private ObservableList<MonsterAttackEntry> _Aftereffects;
 		[Serialize, OwnedList, Lazy]
 		public ObservableList<MonsterAttackEntry> Aftereffects

@@ -45,6 +45,9 @@ namespace AdventureTools.Monsters.ViewModel
 						ViewCreator = CreateListView,
 						CreateGridView = MonsterView.CreateMonsterListGrid,
 						SettingName = "MonsterList",
+						// Monsters are added through New Monster and removed one at a time through Delete.
+						AllowAdd = false,
+						AllowReset = false,
 					},
 					Filter = new MonsterFilter(),
 				};
