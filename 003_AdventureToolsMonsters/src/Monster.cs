@@ -140,6 +140,7 @@ namespace AdventureTools.Monsters
 		[Serialize(Modes=(SerializationMode.AllowRead))]
 		[OwnedObject]
 		[DependentProperty("GroupRoleName")]
+		[ListenForPropertyChanged("ReferencedObject")]
 		[Lazy]
 		public ObjectReference<GroupRole> GroupRole
 		{
@@ -147,6 +148,15 @@ namespace AdventureTools.Monsters
 			set => GroupRoleProperty.UpdatePropertyValue(this, ref _GroupRole, value);
 		}
 		private ObjectReference<GroupRole> _GroupRole;
+
+		/// <summary>
+		/// The secondary role is picked in place on its reference; the numbers that follow GroupRole hear of it here.
+		/// </summary>
+		void GroupRole_ReferencedObjectChanged()
+		{
+			OnPropertyChanged("GroupRole");
+			OnPropertyChanged("GroupRoleName");
+		}
 		public static PropertyUpdatePropertyData GroupRoleProperty;
 
 		[Serialize(Modes=(SerializationMode.AllowWrite))]

@@ -30,6 +30,9 @@ namespace AlviVik.XAMLUtilities
 			object marker;
 			if (root.IsBodyLoaded || loading.TryGetValue(root, out marker))
 				return false;
+			// An object still being read has no ID yet, and so no body file: its element holds the body.
+			if (root is IDataItem item && item.ID == null)
+				return false;
 			ModelRoot modelRoot = FindModelRoot(owner);
 			if (modelRoot == null)
 				return false;
