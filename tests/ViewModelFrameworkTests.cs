@@ -39,6 +39,8 @@ namespace Tests
 		[Fact]
 		public void CloneWrapsACopyOfTheModel()
 		{
+			// The reference loads the Speed list, which stays cached for the tests after this one.
+			SerializationTests.UseAppData();
 			var view = new ViewModelBase<ObjectReference<Speed>>(new ObjectReference<Speed> { ReferencedID = "Fly" });
 			var clone = (ViewModelBase<ObjectReference<Speed>>)view.Clone();
 			Assert.NotSame(view.Model, clone.Model);
