@@ -90,11 +90,20 @@ namespace AdventureTools.Core
 
         private IObjectReference<PrimaryRole> _Role;
         [Serialize(Modes = SerializationMode.File), OwnedObject, Lazy()]
+        [ListenForPropertyChanged("ReferencedObject")]
 
         public IObjectReference<PrimaryRole> Role
         {
             get { return RoleProperty.GetPropertyValue(this, ref _Role); }
             set { RoleProperty.UpdatePropertyValue(this, ref _Role, value); }
+        }
+
+        /// <summary>
+        /// Another role is picked in place on the reference; the numbers that follow Role hear of it here.
+        /// </summary>
+        void Role_ReferencedObjectChanged()
+        {
+            RoleProperty.InvalidateProperty(this);
         }
 
         /// <summary>

@@ -154,8 +154,7 @@ namespace AdventureTools.Monsters
 		/// </summary>
 		void GroupRole_ReferencedObjectChanged()
 		{
-			OnPropertyChanged("GroupRole");
-			OnPropertyChanged("GroupRoleName");
+			GroupRoleProperty.InvalidateProperty(this);
 		}
 		public static PropertyUpdatePropertyData GroupRoleProperty;
 

@@ -33,20 +33,15 @@ namespace AdventureTools.Monsters
             AddRecalculatePropertyListener(number, GetOwner(number), "Level");
             AddRecalculatePropertyListener(number, GetOwner(number), "CombinedIsLeader");
             // These three properties are the whole input to the score and must match the detach
-            // list. The role is watched on its reference, which changes in place when another role
-            // is picked.
-            var m = GetOwner(number) as Monster;
-            if (m != null)
-                AddRecalculatePropertyListener(number, m.Role, "ReferencedObject");
+            // list.
+            AddRecalculatePropertyListener(number, GetOwner(number), "Role");
         }
 
         public override void DetachFromOwnerOverride(AbilityScoreNumber number, ICoreGameObject owner)
         {
             RemoveRecalculatePropertyListener(number, owner, "Level");
             RemoveRecalculatePropertyListener(number, owner, "CombinedIsLeader");
-            var m = owner as Monster;
-            if (m != null)
-                RemoveRecalculatePropertyListener(number, m.Role, "ReferencedObject");
+            RemoveRecalculatePropertyListener(number, owner, "Role");
         }
     }
 }

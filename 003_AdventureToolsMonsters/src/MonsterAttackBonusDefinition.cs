@@ -31,7 +31,7 @@ namespace AdventureTools.Monsters
             var owner = GetOwner(number);
             if (owner is Monster m)
             {
-                AddRecalculatePropertyListener(number, m.Role, "ReferencedObject");
+                AddRecalculatePropertyListener(number, m, "Role");
             }
 
             AddRecalculatePropertyListener(number, owner, "Level");
@@ -41,7 +41,7 @@ namespace AdventureTools.Monsters
         {
             if (owner is Monster)
             {
-                RemoveRecalculatePropertyListener(number, owner.Role, "ReferencedObject");
+                RemoveRecalculatePropertyListener(number, owner, "Role");
             }
 
             RemoveRecalculatePropertyListener(number, owner, "Level");
