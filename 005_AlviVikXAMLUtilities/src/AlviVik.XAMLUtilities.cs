@@ -59,7 +59,7 @@ namespace AlviVik.XAMLUtilities
 		QuickBuild		= 0x80,
 		XAMLLogFile		= 0x100,
 		XAMLDatastore	= 0x200,
-		File			= HandleHeader | HandleBody | Export,
+		File			= ExportAll,
 		FileAndInternal_Output = File | Internal_Output,
 		AllowRead		= HandleHeader | Export,
 		AllowWrite		= HandleBody | Export,

@@ -108,11 +108,5 @@ namespace AlviVik.XAMLUtilities
 			var method = MethodCacheAttributeHelpers.FindMethod(owner.GetType(), MethodName ?? "GetDefault" + DeclaringPropertyName, 0);
 			return method == null ? null : MethodCacheAttributeHelpers.Invoke(method, owner);
 		}
-
-		public override bool GetPropertyValue<TValueType>(object owner, IDataSource dataSource, ref TValueType value)
-		{
-			TValueType old = value;
-			return base.GetPropertyValue(owner, dataSource, ref value) && !EqualityComparer<TValueType>.Default.Equals(old, value);
-		}
 	}
 }

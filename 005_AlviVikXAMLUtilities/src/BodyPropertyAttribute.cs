@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Runtime.CompilerServices;
-
 namespace AlviVik.XAMLUtilities
 {
 	/// <summary>
@@ -16,19 +13,14 @@ namespace AlviVik.XAMLUtilities
 
 		public override bool ImplementsGet { get { return true; } }
 
-		/// <summary>
-		/// Indexables whose body is being loaded; the deserializer reads these properties meanwhile.
-		/// </summary>
-		private static ConditionalWeakTable<object, object> loading = new ConditionalWeakTable<object, object>();
-
 		public override bool GetPropertyValue<TValueType>(object owner, IDataSource dataSource, ref TValueType value)
 		{
 			var indexable = owner as IIndexable;
 			if (indexable == null)
 				return false;
 			IIndexable root = indexable.OwningIndexable ?? indexable;
-			object marker;
-			if (root.IsBodyLoaded || loading.TryGetValue(root, out marker))
+			// LoadBody sets the flag before it reads, so the reads meanwhile stop here.
+			if (root.IsBodyLoaded)
 				return false;
 			// An object still being read has no ID yet, and so no body file: its element holds the body.
 			if (root is IDataItem item && item.ID == null)
@@ -36,15 +28,7 @@ namespace AlviVik.XAMLUtilities
 			ModelRoot modelRoot = FindModelRoot(owner);
 			if (modelRoot == null)
 				return false;
-			loading.Add(root, root);
-			try
-			{
-				modelRoot.LoadBody(owner);
-			}
-			finally
-			{
-				loading.Remove(root);
-			}
+			modelRoot.LoadBody(owner);
 			if (!root.IsBodyLoaded)
 				root.IsBodyLoaded = true;
 			return false;

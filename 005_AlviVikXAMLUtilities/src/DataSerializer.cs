@@ -475,11 +475,6 @@ namespace AlviVik.XAMLUtilities
 			{
 				existingObject = null;
 			}
-			IIndexable indexable = existingObject as IIndexable;
-			if (indexable != null && indexable == CurrentContext.CurrentIndexable)
-			{
-				indexable.IsBodyLoaded = true;
-			}
 			return GetRootSerializer(type, existingObject).Deserialize(reader, existingObject, name, type, GetSerializers);
 		}
 

@@ -31,7 +31,7 @@ namespace AlviVik.XAMLUtilities
 
 		protected override void ExecuteOverride(object parameter)
 		{
-			if (parameter == null || !CanExecuteOverride(parameter))
+			if (!CanExecuteOverride(parameter))
 				return;
 			if (Prompt && PromptPopupView.ShowPrompt("Delete", string.Format("Are you sure you want to delete {0}?", parameter.GetName()), "Yes", "No", null) != true)
 				return;

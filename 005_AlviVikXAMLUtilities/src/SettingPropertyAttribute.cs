@@ -46,8 +46,6 @@ namespace AlviVik.XAMLUtilities
 				if (entry.Length > key.Length && entry[key.Length] == '\t' && entry.StartsWith(key))
 				{
 					var stored = (TValueType)TypeDescriptor.GetConverter(typeof(TValueType)).ConvertFromInvariantString(entry.Substring(key.Length + 1));
-					if (EqualityComparer<TValueType>.Default.Equals(stored, value))
-						return false;
 					value = stored;
 					return true;
 				}

@@ -40,11 +40,6 @@ namespace AlviVik.XAMLUtilities
 			}
 		}
 
-		public TransformedList(IObservableList sourceList, Func<object, TElementType, TElementType> transform)
-			: this(sourceList, transform, null, null, null)
-		{
-		}
-
 		public TransformedList(IObservableList sourceList, Func<object, TElementType, TElementType> transform,
 			Func<TElementType, object, object> untransform, Action<TransformedList<TElementType>, TElementType> add, Action<TransformedList<TElementType>, TElementType> remove)
 		{
