@@ -5,7 +5,6 @@ namespace AdventureTools.Core.ViewModel
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Linq;
-    using System.Reflection;
     using System.Windows.Controls;
     using AlviVik.XAMLUtilities;
 
@@ -76,12 +75,7 @@ namespace AdventureTools.Core.ViewModel
 
         public static object GetValue(object target, string propertyName)
         {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var property = type.GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                if (property != null) return property.GetValue(target, null);
-            }
-            return null;
+            return target.GetType().FindPublicProperty(propertyName)?.GetValue(target, null);
         }
     }
 

@@ -19,6 +19,7 @@ namespace AlviVik.XAMLUtilities
         {
             Source = source;
             PropertyName = propertyName;
+            Property = source?.GetType().FindPublicProperty(propertyName);
         }
 
         public object Source { get; private set; }
@@ -45,19 +46,7 @@ namespace AlviVik.XAMLUtilities
 
         public void AcceptFileDrop(string[] files) { }
 
-        protected PropertyInfo Property
-        {
-            get
-            {
-                // The most derived declaration wins, so a property hidden with "new" is not ambiguous.
-                for (var type = Source?.GetType(); type != null && PropertyName != null; type = type.BaseType)
-                {
-                    var property = type.GetProperty(PropertyName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-                    if (property != null) return property;
-                }
-                return null;
-            }
-        }
+        protected PropertyInfo Property { get; private set; }
 
         private bool listening;
 

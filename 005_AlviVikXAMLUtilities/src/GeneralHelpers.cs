@@ -1,3 +1,6 @@
+using System;
+using System.Reflection;
+
 namespace AlviVik.XAMLUtilities
 {
 	public static partial class GeneralHelpers
@@ -21,6 +24,20 @@ namespace AlviVik.XAMLUtilities
 				return described.Description;
 			INamedCommand command = obj as INamedCommand;
 			return command != null ? command.Description : null;
+		}
+
+		/// <summary>
+		/// The most derived public instance property of that name, so a property hidden with "new"
+		/// is not ambiguous; null when there is none.
+		/// </summary>
+		public static PropertyInfo FindPublicProperty(this Type type, string propertyName)
+		{
+			for (; type != null && propertyName != null; type = type.BaseType)
+			{
+				var property = type.GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+				if (property != null) return property;
+			}
+			return null;
 		}
 
 		public static void SetViewID(object obj, string viewID)

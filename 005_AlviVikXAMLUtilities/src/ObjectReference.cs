@@ -97,10 +97,7 @@ namespace AlviVik.XAMLUtilities
 			get { return typeof(TObjectType); }
 		}
 
-		private static ModelRootAttribute RootAttribute
-		{
-			get { return (ModelRootAttribute)typeof(TListType).GetCustomAttributes(typeof(ModelRootAttribute), true).FirstOrDefault(); }
-		}
+		private static readonly ModelRootAttribute RootAttribute = (ModelRootAttribute)typeof(TListType).GetCustomAttributes(typeof(ModelRootAttribute), true).FirstOrDefault();
 
 		public Type ModelRootType
 		{
@@ -137,10 +134,7 @@ namespace AlviVik.XAMLUtilities
 			{
 				return null;
 			}
-			ObservableList<TListType> list = GetObjectList();
-			IndexedObservableList<TListType> indexed = list as IndexedObservableList<TListType>;
-			TListType found = indexed != null ? indexed.FindByID(id) : list != null ? list.FirstOrDefault(o => o.ID == id) : null;
-			return found as TObjectType;
+			return GetObjectList().FindByID(id) as TObjectType;
 		}
 
 		public virtual void Copy(object other)

@@ -43,9 +43,9 @@ namespace AlviVik.XAMLUtilities
 		protected static bool CallMethod(object owner, string methodName, int parameterCount, params object[] args)
 		{
 			var method = owner == null ? null : MethodCacheAttributeHelpers.FindMethod(owner.GetType(), methodName, parameterCount);
-			if (method == null || method.GetParameters().Length > args.Length)
+			int count = method == null ? 0 : method.GetParameters().Length;
+			if (method == null || count > args.Length)
 				return false;
-			int count = method.GetParameters().Length;
 			object[] passed = new object[count];
 			Array.Copy(args, args.Length - count, passed, 0, count);
 			MethodCacheAttributeHelpers.Invoke(method, owner, passed);
