@@ -34,17 +34,7 @@ namespace AdventureTools.Monsters.ViewModel
 			StartScreenChoices = new ObservableList<CommandView>
 			{
 				Monsters.ChangeState,
-				new CommandView(new DelegateCommand
-				{
-					Name = "New Monster",
-					Description = "Create a new monster",
-					Icon = new IconView(IconKeys.AddMonsterKey),
-					Execute = p =>
-					{
-						CurrentState = Monsters;
-						Monsters.NewMonster();
-					}
-				}),
+				new CommandView(Monsters.NewMonsterCommand),
 				Powers.ChangeState,
 				new CommandView(ChangeStateCommand) { Parameter = HoldingPen, Name = HoldingPen.Name, Description = HoldingPen.Description, Icon = HoldingPen.Icon, ViewID = "ChangeState" },
 				new CommandView(ChangeStateCommand) { Parameter = Options, Name = "Options", Description = "Options and credits", Icon = new IconView(IconKeys.OptionsCommandIconKey) },

@@ -57,13 +57,7 @@ namespace AdventureTools.Monsters.ViewModel
 				browse.LeftPane = CreateLeftPane();
 				browse.MiddlePane = new SummaryView();
 				browse.StateTracker = monsters;
-				browse.Commands.Add(new CommandView(new DelegateCommand
-				{
-					Name = "New Monster",
-					Description = "Create a new monster",
-					Icon = new IconView(IconKeys.AddMonsterKey),
-					Execute = p => NewMonster(),
-				}));
+				browse.Commands.Add(new CommandView(NewMonsterCommand));
 				browse.Commands.Add(new CommandView(monsters.List.EditCommand) { Name = "Edit", Description = "Edit Monster", UseOwnerStateParameter = true, Owner = browse });
 				browse.Commands.Add(new CommandView(new PrintPreviewCommand { Owner = browse }));
 				browse.Commands.Add(new CommandView(new DelegateCommand<MonsterView>
@@ -76,6 +70,29 @@ namespace AdventureTools.Monsters.ViewModel
 				}) { UseOwnerStateParameter = true, Owner = browse });
 			}
 			CurrentState = browse;
+		}
+
+		DelegateCommand newMonsterCommand;
+		/// <summary>
+		/// Shows this screen and opens the editor on a new monster: from the list and from the start
+		/// screen alike.
+		/// </summary>
+		public DelegateCommand NewMonsterCommand
+		{
+			get
+			{
+				return newMonsterCommand ?? (newMonsterCommand = new DelegateCommand
+				{
+					Name = "New Monster",
+					Description = "Create a new monster",
+					Icon = new IconView(IconKeys.AddMonsterKey),
+					Execute = p =>
+					{
+						this.GetOwner<ApplicationViewModel>().CurrentState = this;
+						NewMonster();
+					},
+				});
+			}
 		}
 
 		/// <summary>
