@@ -237,10 +237,12 @@ namespace AdventureTools.Monsters.ViewModel
         bool IDragViewModel.Insert(ListViewModel targetList, int index)
         {
             // Only lists owned by a monster view are grouped by action, so only there does the
-            // target list's name become the new group header and rewrite the action.
+            // target list's name become the new group header and rewrite the action, of the
+            // inserted copy alone: the dragged power may belong to another monster.
+            var copy = (MonsterPowerView)this.Clone();
             if (targetList.GetOwner<MonsterView>() != null)
             {
-                ForceGroupHeader(targetList.Name);
+                copy.ForceGroupHeader(targetList.Name);
             }
             IList list = targetList.ListView.SourceCollection as IList;
             int listIndex = index;
@@ -258,7 +260,7 @@ namespace AdventureTools.Monsters.ViewModel
             // Clamps the position because removing this item may have shortened the list. For
             // example, with three items and listIndex 3, removing one leaves Count 2, so the
             // insert goes at 2. A clone is inserted, not this instance.
-            list.Insert(Math.Min(listIndex, list.Count), this.Clone());
+            list.Insert(Math.Min(listIndex, list.Count), copy);
             return true;
         }
         /// <summary>

@@ -109,6 +109,7 @@ namespace AdventureTools.Monsters.ViewModel
                                  Owner = this,
                                  HostState = false,
                                  AllowDrag = true,
+                                 AllowDrop = useHoldingPenCommand,
                                  AllowAddAndRemove = useHoldingPenCommand,
                                  AllowReset = useHoldingPenCommand,
                                  ItemContainerStyleSelector = new ByKeyStyleSelector("EditableComponentSummaryListItemStyle"),
