@@ -16,10 +16,19 @@ namespace AdventureTools.Core
 
         private ObjectReference<AttackBonusDefinition, CalculatedNumberDefinition> _Defense;
         [Serialize(), Lazy(), DependentProperty("CalculatedValue")]
+        [ListenForPropertyChanged("ReferencedObject")]
         public ObjectReference<AttackBonusDefinition, CalculatedNumberDefinition> Defense
         {
             get { return DefenseProperty.GetPropertyValue(this, ref _Defense); }
             set { DefenseProperty.UpdatePropertyValue(this, ref _Defense, value); }
+        }
+
+        /// <summary>
+        /// Another defense is picked in place on the reference; the attack's value follows it here.
+        /// </summary>
+        void Defense_ReferencedObjectChanged()
+        {
+            DefenseProperty.InvalidateProperty(this);
         }
         public static PropertyUpdatePropertyData DefenseProperty = PropertyUpdateData.GetPropertyUpdateData(typeof(AttackNumber), "Defense");
 

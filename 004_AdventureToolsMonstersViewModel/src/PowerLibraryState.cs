@@ -26,45 +26,40 @@ namespace AdventureTools.Monsters.ViewModel
 			set { UpdatePropertyValue(nameof(Icon), ref icon, value); }
 		}
 
-		ContentSelectionState browse;
-
 		/// <summary>
-		/// The list is gathered once, when the library is first shown; it reads every monster's
-		/// body.
+		/// Leaving the library clears its current state, so the list is gathered anew from every
+		/// monster's body each time the library is opened.
 		/// </summary>
 		protected override void PopulateDefaultCurrentState()
 		{
-			if (browse == null)
+			var browse = new ContentSelectionState { ViewID = "Powers", Owner = this };
+			var powers = new ObservableList<IMonsterComponentView>();
+			foreach (var monster in ModelRoots<MonsterData>.Instance.GetData<Monster>())
 			{
-				browse = new ContentSelectionState { ViewID = "Powers", Owner = this };
-				var powers = new ObservableList<IMonsterComponentView>();
-				foreach (var monster in ModelRoots<MonsterData>.Instance.GetData<Monster>())
+				foreach (var component in monster.BodyPowers)
 				{
-					foreach (var component in monster.BodyPowers)
-					{
-						IMonsterComponentView view = component is MonsterPower power ? (IMonsterComponentView)new MonsterPowerView(power) : new MonsterTraitView(component as MonsterTrait);
-						view.Owner = browse;
-						powers.Add(view);
-					}
+					IMonsterComponentView view = component is MonsterPower power ? (IMonsterComponentView)new MonsterPowerView(power) : new MonsterTraitView(component as MonsterTrait);
+					view.Owner = browse;
+					powers.Add(view);
 				}
-				var list = new FilterableList
-				{
-					List = new ListViewModel(powers)
-					{
-						ViewCreator = ContentSelectionApplicationState.CreateListView,
-						AllowAddAndRemove = false,
-						AllowDrag = true,
-					},
-					Filter = new PowerFilter(),
-				};
-				list.List.ItemCommands.Add(new CommandView(ContentSelectionApplicationState.Copy));
-				list.List.ItemCommands.Add(new CommandView(this.GetOwner<ApplicationViewModel>().HoldingPen.CopyToHoldingPen));
-
-				browse.LeftPane = new EditView();
-				browse.MiddlePane = new SummaryView();
-				browse.StateTracker = list;
-				browse.Commands.Add(new CommandView(new PrintPreviewCommand { Owner = browse }));
 			}
+			var list = new FilterableList
+			{
+				List = new ListViewModel(powers)
+				{
+					ViewCreator = ContentSelectionApplicationState.CreateListView,
+					AllowAddAndRemove = false,
+					AllowDrag = true,
+				},
+				Filter = new PowerFilter(),
+			};
+			list.List.ItemCommands.Add(new CommandView(ContentSelectionApplicationState.Copy));
+			list.List.ItemCommands.Add(new CommandView(this.GetOwner<ApplicationViewModel>().HoldingPen.CopyToHoldingPen));
+
+			browse.LeftPane = new EditView();
+			browse.MiddlePane = new SummaryView();
+			browse.StateTracker = list;
+			browse.Commands.Add(new CommandView(new PrintPreviewCommand { Owner = browse }));
 			CurrentState = browse;
 		}
 	}

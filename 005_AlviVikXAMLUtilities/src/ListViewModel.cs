@@ -498,6 +498,14 @@ namespace AlviVik.XAMLUtilities
                     ContextMenu contextMenu = new ContextMenu { DataContext = this };
                     contextMenu.SetResourceReference(FrameworkElement.StyleProperty, "ListViewContextMenuStyle");
                     view.ContextMenu = contextMenu;
+                    // A double-click on an item runs the default command on the current item.
+                    view.MouseDoubleClick += (sender, e) =>
+                    {
+                        if (CurrentState != null && ItemsControl.ContainerFromElement(view, e.OriginalSource as DependencyObject) != null && DefaultCommand?.CanExecute(CurrentState) == true)
+                        {
+                            DefaultCommand.Execute(CurrentState);
+                        }
+                    };
                     return view;
                 }
                 return null;
