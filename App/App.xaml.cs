@@ -30,6 +30,8 @@ namespace AdventureTools.App
 			ModelRoots<MonsterData>.EnsureInstance();
 
 			InfoView.InfoResourceManager = new ResourceManager("AdventureTools.App.InfoPages", typeof(App).Assembly);
+			// The same pages pop up once per run when their screen is first shown.
+			InfoPopupView.InfoPopupResourceManager = InfoView.InfoResourceManager;
 			OptionsScreen.OptionsResourceManager = new ResourceManager("AdventureTools.App.Options", typeof(App).Assembly);
 
 			// Registering also installs the model-to-view-model coercion of content.

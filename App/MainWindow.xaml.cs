@@ -17,7 +17,8 @@ namespace AdventureTools.App
 		readonly ApplicationViewModel application;
 
 		/// <summary>
-		/// The current screen may refuse (an edit asks whether to save); otherwise the data is saved.
+		/// The current screen may refuse (an edit asks whether to save); otherwise the data and the
+		/// settings are saved.
 		/// </summary>
 		protected override void OnClosing(CancelEventArgs e)
 		{
@@ -29,6 +30,7 @@ namespace AdventureTools.App
 				return;
 			}
 			application.Save();
+			AdventureTools.Core.Properties.Settings.Default.Save();
 		}
 
 		protected override void OnDrop(DragEventArgs e)

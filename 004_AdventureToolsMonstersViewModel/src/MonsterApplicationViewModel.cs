@@ -78,8 +78,8 @@ namespace AdventureTools.Monsters.ViewModel
 		}
 
 		/// <summary>
-		/// Custom monsters, and the custom keywords, languages and items they brought into the
-		/// core lists.
+		/// Custom monsters. ModelRoot.Save writes only stored objects that are not official, and the
+		/// core lists hold none, so saving CoreData writes nothing.
 		/// </summary>
 		public override void Save()
 		{
