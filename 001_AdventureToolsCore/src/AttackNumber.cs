@@ -22,6 +22,7 @@ namespace AdventureTools.Core
             get { return DefenseProperty.GetPropertyValue(this, ref _Defense); }
             set { DefenseProperty.UpdatePropertyValue(this, ref _Defense, value); }
         }
+        public static PropertyUpdatePropertyData DefenseProperty = PropertyUpdateData.GetPropertyUpdateData(typeof(AttackNumber), "Defense");
 
         /// <summary>
         /// Another defense is picked in place on the reference; the attack's value follows it here.
@@ -30,7 +31,6 @@ namespace AdventureTools.Core
         {
             DefenseProperty.InvalidateProperty(this);
         }
-        public static PropertyUpdatePropertyData DefenseProperty = PropertyUpdateData.GetPropertyUpdateData(typeof(AttackNumber), "Defense");
 
         protected virtual ObjectReference<AttackBonusDefinition, CalculatedNumberDefinition> CreateDefense()
         {
