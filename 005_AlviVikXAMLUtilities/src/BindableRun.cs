@@ -48,7 +48,8 @@ namespace AlviVik.XAMLUtilities
 
 	/// <summary>
 	/// Bindings target TextDP; each change of TextDP is pushed into Text, through Converter when
-	/// one is set, otherwise through ToString. A null value without a converter gives null Text.
+	/// one is set, otherwise through ToString, and then through the format. A null value without a
+	/// converter gives null Text.
 	/// </summary>
 	public class BindableRun<TElementType> : Run
 	{
@@ -64,9 +65,9 @@ namespace AlviVik.XAMLUtilities
 		{
 			var run = sender as BindableRun<TElementType>;
 			if (run.Converter == null)
-				run.Text = e.NewValue == null ? null : e.NewValue.ToString();
+				run.Text = e.NewValue == null ? null : string.Format(run._format, e.NewValue.ToString());
 			else
-				run.Text = run.Converter((TElementType)e.NewValue);
+				run.Text = string.Format(run._format, run.Converter((TElementType)e.NewValue));
 		}
 
 		public System.Func<TElementType, string> _Converter;
@@ -79,7 +80,7 @@ namespace AlviVik.XAMLUtilities
 				// format.
 				_Converter = value;
 				if (Converter == null)
-					Text = string.Format(_format, TextDP.ToString());
+					Text = TextDP == null ? null : string.Format(_format, TextDP.ToString());
 				else
 					Text = string.Format(_format, Converter(TextDP));
 			}

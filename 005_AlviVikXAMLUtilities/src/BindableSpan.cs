@@ -72,9 +72,9 @@ namespace AlviVik.XAMLUtilities
 			var span = sender as BindableSpan;
 			span.Inlines.Clear();
 			if (span.Converter == null)
-				span.Inlines.Add(e.NewValue == null ? null : e.NewValue.ToString().ToRun());
+				span.Inlines.AddRange(new[] { e.NewValue == null ? null : e.NewValue.ToString().ToRun() }.NonNull());
 			else
-				span.Inlines.AddRange(span.Converter(e.NewValue).NonNull());
+				span.Inlines.AddRange(span.Converter(e.NewValue).EmptyIfNull().NonNull());
 		}
 
 		public System.Func<object, IEnumerable<Inline>> Converter { get; set; }
@@ -101,9 +101,9 @@ namespace AlviVik.XAMLUtilities
 			SetBinding(InlineDPProperty, binding);
 			Inlines.Clear();
 			if (Converter == null)
-				Inlines.Add(InlineDP == null ? null : InlineDP.ToString().ToRun());
+				Inlines.AddRange(new[] { InlineDP == null ? null : InlineDP.ToString().ToRun() }.NonNull());
 			else
-				Inlines.AddRange(Converter(InlineDP));
+				Inlines.AddRange(Converter(InlineDP).EmptyIfNull().NonNull());
 		}
 
 		/// <summary>

@@ -258,9 +258,10 @@ namespace AlviVik.XAMLUtilities {
       var control = sender as DependencyObject;
       var target = control.GetValue(ContentControl.ContentProperty) as IWrapperViewModel;
       var data = e.Data.GetData("Object") as IWrapperViewModel;
-      // The target always takes the model. With Move as the only allowed effect, or Move allowed
-      // and the key state exactly ControlKey, the source model is cleared. For a
+      // The target takes the model only when it can wrap it. With Move as the only allowed effect,
+      // or Move allowed and the key state exactly ControlKey, the source model is cleared. For a
       // DraggableViewModel, clearing it removes the item from its source list.
+      if (!CheckCanWrapData(sender, e)) return;
       target.Model = data.Model;
       if (e.AllowedEffects == DragDropEffects.Move ||
           (e.AllowedEffects & DragDropEffects.Move) != 0 && e.KeyStates == DragDropKeyStates.ControlKey) {
@@ -269,6 +270,8 @@ namespace AlviVik.XAMLUtilities {
     }
 
     private static void control_DragOver(object sender, DragEventArgs e) {
+      // The effect is reset on every DragOver, so a target that cannot take the model refuses the drop.
+      e.Effects = CheckCanWrapData(sender, e) ? GetAllowedDropEffects(sender as DependencyObject) : DragDropEffects.None;
     }
 
     /// <summary>
@@ -281,8 +284,7 @@ namespace AlviVik.XAMLUtilities {
     }
 
     private static void control_DragEnter(object sender, DragEventArgs e) {
-      if (CheckCanWrapData(sender, e))
-        e.Effects = GetAllowedDropEffects(sender as DependencyObject);
+      e.Effects = CheckCanWrapData(sender, e) ? GetAllowedDropEffects(sender as DependencyObject) : DragDropEffects.None;
     }
 
     private static bool CheckCanWrapData(object sender, DragEventArgs e) {
@@ -291,7 +293,7 @@ namespace AlviVik.XAMLUtilities {
       var data = e.Data.GetData("Object") as IWrapperViewModel;
       // Records the result in IsCurrentDropTarget so styles can highlight only targets that can
       // take the dragged model.
-      if (target.CanWrapModel(data.Model)) {
+      if (data != null && target.CanWrapModel(data.Model)) {
         SetIsCurrentDropTarget(control, true);
         return true;
       }
@@ -307,6 +309,11 @@ namespace AlviVik.XAMLUtilities {
     private static void UnsubscribeFromContentDropEvent(object sender) {
       var control = sender as FrameworkElement;
       control.AllowDrop = false;
+      control.GiveFeedback -= control_GiveFeedback;
+      control.DragEnter -= control_DragEnter;
+      control.DragLeave -= control_DragLeave;
+      control.DragOver -= control_DragOver;
+      control.Drop -= control_Drop;
     }
 
     #endregion
@@ -529,7 +536,7 @@ namespace AlviVik.XAMLUtilities {
         return false;
       if (viewModel is IDragViewModel drag && !drag.CanInsert(list))
         return false;
-      return list != null &&
+      return list != null && viewModel != null &&
              list.ListView.SourceCollection.GetType().GetGenericArguments()[0].IsAssignableFrom(viewModel.GetType());
     }
 

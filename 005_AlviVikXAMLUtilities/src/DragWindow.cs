@@ -142,9 +142,14 @@ namespace AlviVik.XAMLUtilities
         {
           return;
         }
+        // The cursor is in device pixels; the window is placed in device-independent units.
+        var point = new Point(p.X, p.Y);
+        var source = PresentationSource.FromVisual(Application.Current.MainWindow);
+        if (source != null)
+          point = source.CompositionTarget.TransformFromDevice.Transform(point);
         // Update the position of the visual feedback item.
-        _dragdropWindow.Left = p.X;
-        _dragdropWindow.Top = p.Y;
+        _dragdropWindow.Left = point.X;
+        _dragdropWindow.Top = point.Y;
       }
     }
 

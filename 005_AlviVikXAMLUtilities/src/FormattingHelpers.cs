@@ -295,7 +295,7 @@ namespace AlviVik.XAMLUtilities
         {
             if (span != null)
             {
-                span.Inlines.AddRange(inlines);
+                span.Inlines.AddRange(inlines.NonNull());
             }
 
             return span;
@@ -338,16 +338,16 @@ namespace AlviVik.XAMLUtilities
         }
 
         /// <summary>
-        /// Ignores the value it was given and always returns the row's actual position in its
-        /// parent TableRowGroup. For example, the third row added reads as 2 whatever value is set.
-        /// It assumes obj is a TableRow that has a TableRowGroup parent.
+        /// Ignores the value it was given and returns the row's actual position in its parent
+        /// TableRowGroup. For example, the third row added reads as 2 whatever value is set. It
+        /// assumes obj is a TableRow; a row not yet in a group keeps the value it was given.
         /// </summary>
         static object CoerceRowIndex(DependencyObject obj, object newValue)
         {
             var row = obj as TableRow;
             var rowGroup = row.Parent as TableRowGroup;
 
-            return rowGroup.Rows.IndexOf(row);
+            return rowGroup == null ? newValue : rowGroup.Rows.IndexOf(row);
         }
 
         /// <summary>
@@ -490,7 +490,7 @@ namespace AlviVik.XAMLUtilities
 
             if (blocks != null)
             {
-                section.Blocks.AddRange(blocks.NonNull().Where(
+                var shown = blocks.NonNull().Where(
                     (b) =>
                     {
                         // The filter lambda also prepares each block. It records the parent
@@ -527,7 +527,12 @@ namespace AlviVik.XAMLUtilities
                         // A nested section counts only if its own rebuild left it with blocks.
                         // This is why the emptiness flip check below has to propagate upward.
                         return GetIsVisible(b) && (!(b is Section) || ((Section)(object)b).Blocks.Count > 0);
-                    }).ToArray());
+                    }).ToArray();
+
+                // A binding refreshed above can change IsVisible and rebuild this section
+                // re-entrantly, so whatever that rebuild added is cleared before adding.
+                section.Blocks.Clear();
+                section.Blocks.AddRange(shown);
             }
 
             // When this section flips between empty and non-empty, the parent's filter result for
@@ -566,15 +571,15 @@ namespace AlviVik.XAMLUtilities
         /// <summary>
         /// Gets the contents of a <see cref="ContentControl"/>, <see cref="TextBlock"/>, <see cref="Paragraph"/>, or <see cref="Span"/>
         /// </summary>
-        public static IEnumerable<Inline> GetInlineContents(this DependencyObject obj)
+        public static Inline GetInlineContents(this DependencyObject obj)
         {
-            return (IEnumerable<Inline>)obj.GetValue(InlineContentsProperty);
+            return (Inline)obj.GetValue(InlineContentsProperty);
         }
 
         /// <summary>
         /// Sets the contents of a <see cref="ContentControl"/>, <see cref="TextBlock"/>, <see cref="Paragraph"/>, or <see cref="Span"/>
         /// </summary>
-        public static void SetInlineContents(this DependencyObject obj, IEnumerable<Inline> value)
+        public static void SetInlineContents(this DependencyObject obj, Inline value)
         {
             obj.SetValue(InlineContentsProperty, value);
         }
@@ -596,6 +601,10 @@ namespace AlviVik.XAMLUtilities
                 else if (sender is TextBlock)
                 {
                     ReplaceInlines(((TextBlock)(object)sender).Inlines, newValue);
+                }
+                else if (sender is ContentControl)
+                {
+                    ((ContentControl)(object)sender).Content = new TextBlock(newValue);
                 }
             }
         }
@@ -685,11 +694,11 @@ namespace AlviVik.XAMLUtilities
             table.RowGroups.Add(new TableRowGroup());
 
             // A single enumerator is shared across all cells and advanced after each one, filling
-            // rows left to right and top to bottom. Once the elements run out, Current is read
-            // past the end of the array enumerator, so the remaining cells must not depend on it.
+            // rows left to right and top to bottom. Once the elements run out, or for a null
+            // element, the cell gets an empty paragraph.
             var enumerator = elements.GetEnumerator();
 
-            enumerator.MoveNext();
+            var hasElement = enumerator.MoveNext();
 
             // height counts down, so the row argument passed to for_each runs from the original
             // height down to 1 rather than from 0 upward.
@@ -698,9 +707,9 @@ namespace AlviVik.XAMLUtilities
                 var row = new TableRow();
                 table.RowGroups[0].Rows.Add(row);
 
-                for (int i = 0; i < width; i++, enumerator.MoveNext())
+                for (int i = 0; i < width; i++, hasElement = enumerator.MoveNext())
                 {
-                    var paragraph = new Paragraph(enumerator.Current as Inline);
+                    var paragraph = hasElement && enumerator.Current != null ? new Paragraph(enumerator.Current as Inline) : new Paragraph();
                     for_each?.Invoke(paragraph, i, height);
                     
                     row.Cells.Add(new TableCell(paragraph) { BorderThickness = new Thickness() });
@@ -937,12 +946,24 @@ namespace AlviVik.XAMLUtilities
         /// </summary>
         public static IEnumerable<Paragraph> FlattenBlocks(this TextElement element)
         {
-            // A Paragraph yields itself. Sections and table cells are walked recursively,
+            // A Paragraph yields itself. Sections, tables and table cells are walked recursively,
             // including tables nested within them. Other block types, such as lists, yield
             // nothing.
             if (element is Paragraph)
             {
                 yield return element as Paragraph;
+                yield break;
+            }
+
+            if (element is Table)
+            {
+                foreach (var cell in (element as Table).RowGroups.SelectMany(g => g.Rows).SelectMany(r => r.Cells))
+                {
+                    foreach (var paragraph in cell.FlattenBlocks())
+                    {
+                        yield return paragraph;
+                    }
+                }
                 yield break;
             }
 
