@@ -42,8 +42,9 @@ namespace AdventureTools.Core
 			RemoveRecalculatePropertyListener(number, owner, "Role");
 			RemoveRecalculatePropertyListener(number, owner, "Level");
 
-			// The owner is looked up again from the number rather than taken from the parameter.
-			var ownerAttackBonuses = GetOwner(number).AttackBonuses;
+			// The owner the listeners were added to is the one passed in; the number's own chain may
+			// already lead elsewhere or nowhere.
+			var ownerAttackBonuses = owner != null ? owner.AttackBonuses : null;
 
 			if (ownerAttackBonuses != null)
 			{

@@ -38,7 +38,7 @@ namespace AdventureTools.Core
         {
             // Turning an object unofficial clears the referenced book ID but keeps the reference
             // object itself.
-            if (!IsOfficial)
+            if (!IsOfficial && SourceBook != null)
                 SourceBook.ReferencedID = null;
         }
 

@@ -73,9 +73,9 @@ namespace AdventureTools.Core
 						if (selectedOption != null)
 						{
 							number.Bonuses.PadAndInsert(index, selectedOption);
-							// The target is passed through the chosen bonus before the next group
-							// is tried.
-							targetValue = selectedOption.AggregateValue(number, targetValue);
+							// The chosen bonus is taken back out of the target before the next group
+							// is tried, so later options are still measured against the base.
+							targetValue = selectedOption.UnaggregateValue(number, targetValue);
 						}
 
 						index++;

@@ -266,7 +266,7 @@ namespace AdventureTools.Core
 							DiceSides = NumberHelpers.TryParseInt32Invariant(m.Groups["sidesondice"].Value);
 							if (m.Groups["const"].Success)
 							{
-								DamageConstant.CalculatedValue = NumberHelpers.TryParseInt32Invariant(m.Groups["const"].Value);
+								DamageConstant.CalculatedValue = NumberHelpers.TryParseInt32Invariant(m.Groups["sign"].Value + m.Groups["const"].Value);
 							}
 							else
 							{
@@ -306,7 +306,7 @@ namespace AdventureTools.Core
 				string format;
 				if (DiceQuantity > 0)
 				{
-					format = "{0}d{1} + {2}";
+					format = "{0}d{1} {2:+ 0;- 0}";
 				}
 				else
 				{

@@ -69,7 +69,7 @@ namespace AdventureTools.Core
         /// </summary>
         public int FindLevel(int experience, string groupRole)
         {
-            for (int levelCheck = LowestLevel; levelCheck < HighestLevel; levelCheck++)
+            for (int levelCheck = LowestLevel; levelCheck <= HighestLevel; levelCheck++)
             {
                 int? currExp = LookupValue(levelCheck, groupRole);
                 if (currExp > experience && currExp != null)

@@ -28,7 +28,10 @@ namespace AdventureTools.Core
                         adjustmentID = value;
                 }
                 else
+                {
+                    adjustmentID = null;
                     Adjustment = null;
+                }
             }
         }
 
