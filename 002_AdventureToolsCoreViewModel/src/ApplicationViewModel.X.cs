@@ -38,15 +38,17 @@ namespace AdventureTools.Core.ViewModel
             return StartScreen;
         }
 
+        bool _RevertingState;
+
         /// <summary>
         /// If the previous state hosts a current inner state, that inner state is asked to confirm
         /// closing. On success the old host's own current state is cleared. On refusal the old
-        /// state is assigned back, which raises this handler again with the rejected state as
-        /// oldState.
+        /// state is assigned back; that assignment raises this handler again, which then does
+        /// nothing, so the rejected state is neither asked to close nor cleared.
         /// </summary>
         protected void OnCurrentStateChanged(object oldState)
         {
-            if ((oldState is IHaveState confirmState) &&
+            if (!_RevertingState && (oldState is IHaveState confirmState) &&
                 AlviVik.XAMLUtilities.ViewModel.FindCurrentState<IState>(confirmState) is IState innerState)
             {
                 // Null means no save decision has been made yet; ConfirmClose may set it, and the
@@ -58,7 +60,15 @@ namespace AdventureTools.Core.ViewModel
                 }
                 else
                 {
-                    this.CurrentState = oldState;
+                    _RevertingState = true;
+                    try
+                    {
+                        this.CurrentState = oldState;
+                    }
+                    finally
+                    {
+                        _RevertingState = false;
+                    }
                 }
             }
         }

@@ -9,13 +9,14 @@ namespace AdventureTools.Core.ViewModel
 		{
 			string regkey = @"http\shell\open\command";
 
-			RegistryKey keyHandle = Registry.ClassesRoot.OpenSubKey(regkey, false);
+			using (RegistryKey keyHandle = Registry.ClassesRoot.OpenSubKey(regkey, false))
+			{
+				// Takes the text between the first pair of double quotes in the handler command; if
+				// the key or its default value is absent, or the command has no quotes, this throws.
+				string key = ((string)keyHandle.GetValue(null, null)).Split('"')[1];
 
-			// Takes the text between the first pair of double quotes in the handler command; if
-			// the key or its default value is absent, or the command has no quotes, this throws.
-			string key = ((string)keyHandle.GetValue(null, null)).Split('"')[1];
-
-			return key;
+				return key;
+			}
 		}
 	}
 }

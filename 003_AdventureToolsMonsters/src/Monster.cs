@@ -203,6 +203,7 @@ namespace AdventureTools.Monsters
 		[Lazy]
 		[OwnedObject]
 		[Serialize()]
+		[DependentProperty("CombinedAlignment")]
 		public ObjectReference<Alignment> Alignment
 		{
 			get => AlignmentProperty.GetPropertyValue(this, ref _Alignment);
@@ -236,6 +237,7 @@ namespace AdventureTools.Monsters
 		[Lazy]
 		[OwnedObject]
 		[NameObject]
+		[DependentProperty("CombinedRegeneration")]
 		public DetailedCalculatedNumber Regeneration
 		{
 			get => RegenerationProperty.GetPropertyValue(this, ref _Regeneration);
@@ -780,8 +782,8 @@ namespace AdventureTools.Monsters
 		}
 
 		/// <summary>
-		/// Returns Regeneration directly. Regeneration carries no DependentProperty attribute
-		/// naming this property, unlike Size, Origin and IsLeader.
+		/// Returns Regeneration directly; Regeneration's DependentProperty attribute raises the
+		/// change, as for Size, Origin and IsLeader.
 		/// </summary>
 		public DetailedCalculatedNumber CombinedRegeneration
 		{
@@ -829,8 +831,7 @@ namespace AdventureTools.Monsters
 		public static PropertyUpdatePropertyData CombinedIsLeaderProperty;
 
 		/// <summary>
-		/// Returns Alignment directly. Alignment carries no DependentProperty attribute naming
-		/// CombinedAlignment.
+		/// Returns Alignment directly; Alignment's DependentProperty attribute raises the change.
 		/// </summary>
 		public ObjectReference<Alignment> CombinedAlignment
 		{

@@ -18,8 +18,8 @@ namespace AdventureTools.Monsters
             }
 
             // Adds the monster's level to the role's base bonus for this ID, so a role value of 5
-            // at level 8 gives 13.
-            return m.Role.ReferencedObject.AttackBonuses[ID] + m.Level;
+            // at level 8 gives 13. A monster without a role gets no value.
+            return m.Role.ReferencedObject?.AttackBonuses[ID] + m.Level;
         }
 
         /// <summary>

@@ -72,6 +72,15 @@ namespace AdventureTools.Monsters
             return highest;
         }
 
+        /// <summary>
+        /// The relevant abilities of every monster defense definition, each once.
+        /// </summary>
+        private static string[] GetComparedAbilities()
+        {
+            return ModelRoots<CoreData>.Instance.CalculatedNumberDefinitions.OfType<MonsterDefenseDefinition>()
+                .Where(d => d.RelevantAbilities != null).SelectMany(d => d.RelevantAbilities).Distinct().ToArray();
+        }
+
         public override void AttachToOwnerOverride(SimpleAdjustableNumber number)
         {
             var m = GetOwner(number);
@@ -82,10 +91,10 @@ namespace AdventureTools.Monsters
             AddRecalculatePropertyListener(number,m,"Template");
             if (RelevantAbilities != null)
             {
-                foreach (var relevantAbility in RelevantAbilities)
+                foreach (var relevantAbility in GetComparedAbilities())
                 {
-                    // Only this defense's own abilities are watched, so changes to another
-                    // defense's abilities alone do not trigger recalculation here.
+                    // The abilities of every monster defense are watched, because the +1/-1
+                    // comparison also reads the other defenses' scores.
                     AddRecalculatePropertyListener(number, m.AbilityScores[relevantAbility], "CalculatedValue");
                 }
             }
@@ -98,7 +107,7 @@ namespace AdventureTools.Monsters
             RemoveRecalculatePropertyListener(number, owner, "Template");
             if (RelevantAbilities != null)
             {
-                foreach (var relevantAbility in RelevantAbilities)
+                foreach (var relevantAbility in GetComparedAbilities())
                 {
                     RemoveRecalculatePropertyListener(number, owner.AbilityScores[relevantAbility], "CalculatedValue");
                 }

@@ -44,8 +44,9 @@ namespace AdventureTools.Monsters
             base.OnReferencedObjectChanged(oldvalue);
             // A new sense's default replaces the range only when no range is set or the new
             // default is zero. For example, a range of 0 with a default of 60 becomes 60, a range
-            // of 30 keeps 30, and a default of 0 resets the range to 0.
-            if (Range == 0 || this.ReferencedObject.DefaultRange == 0)
+            // of 30 keeps 30, and a default of 0 resets the range to 0. Clearing the sense keeps
+            // the range.
+            if (this.ReferencedObject != null && (Range == 0 || this.ReferencedObject.DefaultRange == 0))
                 Range = this.ReferencedObject.DefaultRange;
         }
         #endregion

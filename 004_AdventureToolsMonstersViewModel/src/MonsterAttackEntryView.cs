@@ -64,7 +64,7 @@ namespace AdventureTools.Monsters.ViewModel
 							AllowAddAndRemove = true,
 							ItemContainerStyleSelector = new ByKeyStyleSelector("EditListItemStyle"),
 						},
-						new ListViewModel(Model.FailedSavingThrows.GetViewModel<MonsterAttackEntryView>(this, viewSetup: (MonsterAttackEntryView view) =>
+						new ListViewModel(Model.FailedSavingThrows.GetViewModel<MonsterFailedSavingThrowView>(this, viewSetup: (MonsterFailedSavingThrowView view) =>
 						{
 							view.ViewID = "BorderedEdit";
 						}))

@@ -124,7 +124,7 @@ namespace AdventureTools.Monsters.ViewModel
 							NavigateUri=new Uri(Model.SourceBook.ReferencedObject.URL),
 							Command=options.SummaryMode!=SummaryMode.Document?new DelegateCommand()
 							{
-								Description=Model.CompendiumUrl,
+								Description=Model.SourceBook.ReferencedObject.URL,
 								Execute=OpenBook
 							}:null
 						},
