@@ -49,5 +49,14 @@ namespace Tests
 			Assert.Equal("x", copy.Keywords[0].ReferencedID);
 			Assert.Same(copy, copy.Keywords[0].Owner);
 		}
+
+		[Fact]
+		public void ClearingTheSenseKeepsTheRange()
+		{
+			var reference = new SenseReference(new Sense { DefaultRange = 60 });
+			Assert.Equal(60, reference.Range);
+			reference.ReferencedObject = null;
+			Assert.Equal(60, reference.Range);
+		}
 	}
 }
