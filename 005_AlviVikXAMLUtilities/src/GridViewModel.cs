@@ -43,19 +43,20 @@ namespace AlviVik.XAMLUtilities
         }
 
         /// <summary>
-        /// This runs on changes to ListView, CreateGridView and SettingName. All three are needed
-        /// before the grid view can be set up against the view.
+        /// This runs on changes to ListView, CreateGridView and SettingName, and when View attaches
+        /// a grid view. The shown grid view and ListView are both needed before it does anything.
         /// </summary>
         protected void OnCreateGridViewChanged()
         {
             // Have to do the initialize from this class because there's nowhere else we can subscribe to property updates
-            if (ListViewInitialized && CreateGridView != null)
+            if (ListViewInitialized && shownGridView != null)
             {
-                // This builds a separate GridView from the factory, which is not the instance
-                // attached by View.
-                SortableListViewResources.InitializeView(GetGridView(), ListView);
+                // The grid view last attached by View, so the displayed headers are the ones set up.
+                SortableListViewResources.InitializeView(shownGridView, ListView);
             }
         }
+
+        private GridView shownGridView;
 
         /// <summary>
         /// Returns the GridView
@@ -69,7 +70,8 @@ namespace AlviVik.XAMLUtilities
                 // ItemsControls are returned unchanged.
                 if (listView is ListView && CreateGridView != null)
                 {
-                    (listView as ListView).View = GetGridView();
+                    (listView as ListView).View = shownGridView = GetGridView();
+                    OnCreateGridViewChanged();
                 }
                 return listView;
             }

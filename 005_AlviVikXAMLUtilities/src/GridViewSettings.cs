@@ -68,9 +68,11 @@ namespace AlviVik.XAMLUtilities
                     if (Order != null)
                     {
                         // Each number in Order is a column's original position. For example, "2 0
-                        // 1" shows the third column first, then the first, then the second. Index
-                        // i must fall within Columns, or the lookup throws.
-                        ListHelpers.AddRange(Model.Columns, Order.Split(' ').Select(s => NumberHelpers.TryParseInt32Invariant(s)).Select(i => Columns[i].Model));
+                        // 1" shows the third column first, then the first, then the second. Numbers
+                        // outside Columns or repeated are skipped, and columns the stored order
+                        // leaves out follow in their original order.
+                        var order = Order.Split(' ').Select(s => NumberHelpers.TryParseInt32Invariant(s, -1)).Where(i => i >= 0 && i < Columns.Count).Distinct().ToList();
+                        ListHelpers.AddRange(Model.Columns, order.Concat(Enumerable.Range(0, Columns.Count).Except(order)).Select(i => Columns[i].Model));
                     }
                     else
                     {

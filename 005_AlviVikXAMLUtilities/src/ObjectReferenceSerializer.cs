@@ -94,9 +94,8 @@ namespace AlviVik.XAMLUtilities
 						INamedObject newInstance = Activator.CreateInstance(reference.ReferencedObjectType) as INamedObject;
 						if (newInstance != null)
 						{
-							// Uses the untrimmed text, even though the lookup used the trimmed
-							// text.
-							newInstance.Name = reader.Value;
+							// Uses the trimmed text, as the lookup did.
+							newInstance.Name = reader.Value.Trim();
 							reference.ReferencedObject = newInstance;
 						}
 					}

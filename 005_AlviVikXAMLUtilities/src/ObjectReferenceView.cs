@@ -116,7 +116,7 @@ namespace AlviVik.XAMLUtilities
                 ChoiceEditField editor = new ChoiceEditField(Model, "ReferencedObject")
                 {
                     IsEditable = AllowCustom,
-                    Choices = Choices,
+                    Choices = CreateChoiceCollectionView(),
                     DisplayMemberPath = "Name",
                     StringToObject = ConvertStringToObject,
                     ObjectToString = ConvertObjectToString
@@ -164,7 +164,7 @@ namespace AlviVik.XAMLUtilities
         }
 
         /// <summary>
-        /// Sorts the shared object list by Name, ascending.
+        /// Sorts the shared object list by Name, ascending, keeping only TObjectType items.
         /// </summary>
         private ObservableListView CreateChoiceCollectionView()
         {
@@ -172,17 +172,19 @@ namespace AlviVik.XAMLUtilities
             {
                 SortDescriptions = { new SortDescription("Name", ListSortDirection.Ascending) }
             };
-            // The filter hook is attached only if a handler exists when the view is built;
-            // handlers added later are not applied to this view.
-            if (Filter != null)
-                view.Filter += IsFiltered;
+            // Filter handlers are asked each time the view filters, so handlers added after the
+            // view is built apply from its next refresh.
+            view.Filter += IsFiltered;
+            // A selector follows the current item of a view it is given, so the current item is
+            // the referenced object (or none), not the first choice.
+            view.MoveCurrentTo(Model.ReferencedObject);
 
             return view;
         }
 
         private bool IsFiltered(object o)
         {
-            return Filter(o as TObjectType);
+            return o is TObjectType && (Filter == null || Filter(o as TObjectType));
         }
 
 

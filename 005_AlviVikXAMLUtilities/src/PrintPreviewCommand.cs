@@ -60,10 +60,9 @@ namespace AlviVik.XAMLUtilities
 			// Shows the print dialog; when it is cancelled, writer or area stays null and nothing
 			// is printed.
 			var writer = PrintQueue.CreateXpsDocumentWriter(GeneralHelpers.GetName(objectToPrint), ref area);
+			System.Environment.CurrentDirectory = curDir;
 			if (writer != null && area != null)
 			{
-				System.Environment.CurrentDirectory = curDir;
-
 				// Each margin is the unprintable edge of the page, but never less than 25.
 				// Example: OriginWidth 12 gives a left margin of 25; MediaSizeWidth 816,
 				// OriginWidth 30 and ExtentWidth 760 give a right margin of 26.

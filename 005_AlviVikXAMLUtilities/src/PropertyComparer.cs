@@ -53,9 +53,9 @@ namespace AlviVik.XAMLUtilities
         /// Looks the property up on the given type; for an interface it also walks the inherited
         /// interfaces, because GetProperty on an interface does not search its base interfaces.
         /// </summary>
-        private void RefreshProperty(Type type)
+        protected void RefreshProperty(Type type)
         {
-            if (propertyName != null)
+            if (propertyName != null && type != null)
             {
                 property = type.GetProperty(PropertyName);
 
@@ -166,11 +166,14 @@ namespace AlviVik.XAMLUtilities
 
         /// <summary>
         /// The hash uses the property value while Equals uses object equality, so two equal objects
-        /// always share a hash, but equal hashes do not imply equality.
+        /// always share a hash, but equal hashes do not imply equality. A null value, or a
+        /// property not found on ElementType, hashes to 0.
         /// </summary>
         int IEqualityComparer<TElementType>.GetHashCode(TElementType obj)
         {
-            return Method(obj).GetHashCode();
+            if (Method == null)
+                RefreshProperty(ElementType);
+            return Method?.Invoke(obj)?.GetHashCode() ?? 0;
         }
     }
 

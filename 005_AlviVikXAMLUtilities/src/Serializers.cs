@@ -47,14 +47,15 @@ namespace AlviVik.XAMLUtilities
 
         public override void Serialize(TElementType obj, TextSerializerContext context)
         {
-            // The attribute list is gathered before the empty check; a non-empty list forces a tag
-            // even when CheckRequireTag says none is needed.
+            // The attribute list is gathered before the empty check; a non-empty list, or a style
+            // written as a class, forces a tag even when CheckRequireTag says none is needed.
             var properties = GetSerializableProperties(obj, context);
 
             if (IsEmpty((TElementType)obj))
                 return;
 
-            string tag = (properties.Any() || CheckRequireTag(obj)) ? this.GetTagName(obj, context) : null;
+            Style style = obj.GetValue(FrameworkElement.StyleProperty) as Style;
+            string tag = (properties.Any() || CheckRequireTag(obj) || (style != null && context.GetStyleReference(style) != null)) ? this.GetTagName(obj, context) : null;
 
             if (tag != null)
             {

@@ -23,11 +23,12 @@ namespace AlviVik.XAMLUtilities
     public TreeGroup(string name, IEnumerable<object> items, bool expanded, string viewID="TreeGroup")
     {
       Name = name;
+      // ViewID is set first, because Update passes it on to new subgroups.
+      ViewID = viewID;
       // Items are filled before IsExpanded is set. The expanded flag is also passed on as the
       // state of new subgroups.
       Update(items, expanded);
       IsExpanded = expanded;
-      ViewID = viewID;
     }
 
     public string Name 

@@ -69,14 +69,14 @@ namespace AlviVik.XAMLUtilities {
     }
 
     /// <summary>
-    /// Content is set again so the coercion runs under the new factory; empty content is left
-    /// alone.
+    /// Content is coerced again so the coercion runs under the new factory on the original model,
+    /// keeping any binding on Content; empty content is left alone.
     /// </summary>
     private static void FactoryChanged(object sender, DependencyPropertyChangedEventArgs e) {
       var d = sender as DependencyObject;
       var newValue = d.GetValue(ContentControl.ContentProperty);
       if (newValue != null) {
-        d.SetValue(ContentControl.ContentProperty, GetViewModelForModel(d, newValue));
+        d.CoerceValue(ContentControl.ContentProperty);
       }
     }
 
@@ -200,13 +200,15 @@ namespace AlviVik.XAMLUtilities {
     }
 
     /// <summary>
-    /// Publishes the container's Content, which is the coerced view model rather than the raw item.
+    /// Publishes the container's Content, which is the coerced view model rather than the raw item;
+    /// with no container generated yet, the selected item is converted the same way instead.
     /// SelectedIndex is -1 when nothing is selected.
     /// </summary>
     private static void s_SelectionChanged(object sender, SelectionChangedEventArgs e) {
       Selector s = sender as Selector;
       if (s.SelectedIndex > -1) {
-        s.SetSelectedView(s.ItemContainerGenerator.ContainerFromIndex(s.SelectedIndex).GetValue(ContentControl.ContentProperty));
+        var container = s.ItemContainerGenerator.ContainerFromIndex(s.SelectedIndex);
+        s.SetSelectedView(container != null ? container.GetValue(ContentControl.ContentProperty) : GetViewModelForModel(s, s.SelectedItem));
       }
       else {
         s.SetSelectedView(null);

@@ -28,6 +28,8 @@ namespace AlviVik.XAMLUtilities
 
 		protected abstract string TransformLocation { get; }
 
+		private XslCompiledTransform transform;
+
 		protected internal override XPathNavigator LoadDocument(string name)
 		{
 			XPathNavigator document = base.LoadDocument(name);
@@ -35,10 +37,14 @@ namespace AlviVik.XAMLUtilities
 				&& RequiresTransform(document))
 			{
 
-				// The transform is compiled with debugging enabled and reloaded on every document
-				// that needs an upgrade.
-				XslCompiledTransform transform = new XslCompiledTransform(true);
-				transform.Load(Path.Combine(XslResolver.OfficialBaseUri.ToString(), TransformLocation));
+				// The transform is compiled once per loader, on the first document that needs an
+				// upgrade.
+				if (transform == null)
+				{
+					XslCompiledTransform compiled = new XslCompiledTransform();
+					compiled.Load(Path.Combine(XslResolver.OfficialBaseUri.ToString(), TransformLocation));
+					transform = compiled;
+				}
 				using (MemoryStream stream = new MemoryStream())
 				{
 					XsltArgumentList arguments = new XsltArgumentList();
