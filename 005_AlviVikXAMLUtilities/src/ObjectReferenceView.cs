@@ -112,11 +112,12 @@ namespace AlviVik.XAMLUtilities
             if (AllowEditObject)
             {
                 // With AllowCustom the field accepts typed text, which ConvertStringToObject turns
-                // into a new object.
+                // into a new object. A view with Filter handlers offers the filtered choices sorted
+                // by name; otherwise the list's own order is kept.
                 ChoiceEditField editor = new ChoiceEditField(Model, "ReferencedObject")
                 {
                     IsEditable = AllowCustom,
-                    Choices = CreateChoiceCollectionView(),
+                    Choices = Filter != null ? (IEnumerable)CreateChoiceCollectionView() : Choices,
                     DisplayMemberPath = "Name",
                     StringToObject = ConvertStringToObject,
                     ObjectToString = ConvertObjectToString
