@@ -108,9 +108,9 @@ namespace AlviVik.XAMLUtilities
 			idList.ForEach(s =>
 			{
 				var item = create(s);
-				// The item is populated after Add, so ToAdd handlers see it before population.
-				Add(item);
+				// The item is populated before Add, so it is indexed by the ID populate gives it.
 				populate(item, s);
+				Add(item);
 			});
 		}
 	}

@@ -56,7 +56,7 @@ namespace AlviVik.XAMLUtilities
       object return_value = null;
 
       IViewModel ivm = model as IViewModel;
-      return_value = GetInfoDocument(ivm, null);
+      return_value = GetInfoDocument(model, null);
 
       if (return_value == null)
       {

@@ -34,7 +34,7 @@ namespace AlviVik.XAMLUtilities
 				}
 				else
 				{
-					if (e.Delta < 0)
+					if (e.Delta > 0)
 					{
 						// Wheel is changing the viewer's scroll-offset.
 

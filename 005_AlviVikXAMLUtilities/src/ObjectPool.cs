@@ -93,12 +93,15 @@ namespace AlviVik.XAMLUtilities
         /// <param name="obj">The object to release.</param>
         public void ReleaseObject(TPooledType obj)
         {
-            LinkedListNode<TPooledType> node = FindNode(GetKey(obj));
-            if (node == null)
-                throw new Exception("Attempted to release an unpooled object");
-            // LinkedList.AddLast throws if the node is already in a list, so releasing the same
-            // object twice throws.
-            this.AvailableItems.AddLast(node);
+            lock (SyncRoot)
+            {
+                LinkedListNode<TPooledType> node = FindNode(GetKey(obj));
+                if (node == null)
+                    throw new Exception("Attempted to release an unpooled object");
+                // LinkedList.AddLast throws if the node is already in a list, so releasing the same
+                // object twice throws.
+                this.AvailableItems.AddLast(node);
+            }
         }
         
         private LinkedListNode<TPooledType> FindNode(TKey key)

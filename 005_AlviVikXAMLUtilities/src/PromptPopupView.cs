@@ -44,6 +44,20 @@ namespace AlviVik.XAMLUtilities
             }
             set { UpdatePropertyValue("No", ref no, value); }
         }
+
+        private CommandView cancel;
+        public CommandView Cancel
+        {
+            get
+            {
+                // Cancel closes without a parameter, so the result is null.
+                if (cancel == null)
+                    Cancel = new CommandView(this.CloseCommand.Model);
+
+                return cancel;
+            }
+            set { UpdatePropertyValue("Cancel", ref cancel, value); }
+        }
         #endregion
 
         #region Constructors
@@ -100,9 +114,7 @@ namespace AlviVik.XAMLUtilities
 
             InitializeCommand(popup.Yes, yes);
             InitializeCommand(popup.No, no);
-            // The cancel button reuses the close command without a parameter; this CommandView is
-            // not kept on the popup.
-            InitializeCommand(new CommandView(popup.CloseCommand.Model), cancel);
+            InitializeCommand(popup.Cancel, cancel);
 
             return popup;
         }

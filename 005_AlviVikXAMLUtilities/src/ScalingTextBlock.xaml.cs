@@ -79,7 +79,7 @@ namespace AlviVik.XAMLUtilities
 			textBlock.UpdateLayout();
 
 			var aspect = totalWidth / totalHeight;
-			if( textBlock.ActualHeight > totalHeight )
+			if( totalHeight > 0 && textBlock.ActualHeight > totalHeight )
 			{
 				textBlock.UpdateLayout(); //this fixes an overflow problem.
 				while( true )

@@ -220,21 +220,27 @@ namespace AlviVik.XAMLUtilities
 
         /// <summary>
         /// Runs creator on a thread-pool thread through delegate BeginInvoke; Loaded and then
-        /// Loading are set from that worker thread when it finishes. EndInvoke is never called, so
-        /// an exception from creator is not rethrown here.
+        /// Loading are set on the main window's dispatcher when it finishes. An exception from
+        /// creator leaves Loaded false and is rethrown there after Loading is cleared.
         /// </summary>
         protected void Load(Action creator)
         {
             Loading = true;
             Dispatcher dispatcher = Application.Current.MainWindow.Dispatcher;
-            AsyncCallback callback = new AsyncCallback((ar) =>
+            AsyncCallback callback = new AsyncCallback((ar) => dispatcher.BeginInvoke(new Action(() =>
                 {
-                    // Loaded is set before Loading is cleared, so listeners waiting for Loading to
-                    // drop to false already see Loaded as true.
-                    Loaded = true;
-
-                    Loading = false;
-                });
+                    try
+                    {
+                        creator.EndInvoke(ar);
+                        // Loaded is set before Loading is cleared, so listeners waiting for Loading to
+                        // drop to false already see Loaded as true.
+                        Loaded = true;
+                    }
+                    finally
+                    {
+                        Loading = false;
+                    }
+                })));
 
             creator.BeginInvoke(callback, null);
         }

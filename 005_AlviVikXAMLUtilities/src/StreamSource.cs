@@ -22,7 +22,7 @@ namespace AlviVik.XAMLUtilities
 			return OpenReadXml(stream, useText);
 		}
 
-		public static XPathNavigator OpenReadXml(this Stream stream, bool useText)
+		public static XPathNavigator OpenReadXml(this Stream stream, bool useText, bool tryOther = true)
 		{
 			if (stream == null)
 			{
@@ -37,13 +37,13 @@ namespace AlviVik.XAMLUtilities
 			}
 			catch
 			{
-				//if the text/binary read fails, the other method might work, so try that
-				if (stream.CanSeek)
+				//if the text/binary read fails, the other method might work, so try that once
+				if (tryOther && stream.CanSeek)
 				{
 					stream.Seek(0, SeekOrigin.Begin);
 					// The retry runs before the finally block closes the stream, so the stream is
 					// still open for the second attempt.
-					return OpenReadXml(stream, !useText);
+					return OpenReadXml(stream, !useText, false);
 				}
 				else
 				{

@@ -108,9 +108,9 @@ namespace AlviVik.XAMLUtilities
 						{
 							// Removals past the end of the target are ignored, which covers a
 							// target that is shorter than the source.
-							if (target.Count > e.OldStartingIndex + i)
+							if (target.Count > e.OldStartingIndex)
 							{
-								target.RemoveAt(e.OldStartingIndex + i);
+								target.RemoveAt(e.OldStartingIndex);
 							}
 						}
 						break;

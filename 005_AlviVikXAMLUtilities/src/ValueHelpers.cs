@@ -6,12 +6,12 @@ namespace AlviVik.XAMLUtilities
     public static class ValueHelpers
     {
         /// <summary>
-        /// This overload calls itself with the same arguments, so any call recurses without end.
+        /// Goes through the object's PropertyChangedStore, which raises the change for the object.
         /// </summary>
         public static bool UpdatePropertyValue<TOwnerType, TValueType>(this IHasDataSource self, string propertyName, ref TValueType currentValue,
             TValueType newValue)
         {
-            return UpdatePropertyValue<TOwnerType, TValueType>(self, propertyName, ref currentValue, newValue);
+            return self.PropertyChangedStore.UpdatePropertyValue<TOwnerType, TValueType>(propertyName, ref currentValue, newValue);
         }
 
         /// <summary>

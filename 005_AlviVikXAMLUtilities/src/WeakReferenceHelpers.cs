@@ -37,7 +37,7 @@ namespace AlviVik.XAMLUtilities {
       get { return base.Target as TTargetType; }
       set {
         base.Target = value;
-        hashCode = base.Target.GetHashCode();
+        hashCode = value == null ? 0 : value.GetHashCode();
       }
     }
 
