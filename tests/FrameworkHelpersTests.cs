@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Text;
@@ -9,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-	public class FrameworkFixTests
+	public class FrameworkHelpersTests
 	{
 		[Fact]
 		public void IndexedListUpdateIndexesNewItemsByTheirPopulatedID()
@@ -57,6 +58,24 @@ namespace Tests
 			var reference = new AlviVik.XAMLUtilities.WeakReference<object>(new object());
 			reference.Target = null;
 			Assert.Null(reference.Target);
+		}
+
+		public class NamedThing
+		{
+			public string Name { get; set; }
+		}
+
+		[Fact]
+		public void PropertyComparerWorksWithoutElementTypeAndBeforeAnyComparison()
+		{
+			// No ElementType: the property is found on the compared items.
+			var comparer = new PropertyComparer { PropertyName = "Name" };
+			Assert.True(comparer.Compare(new NamedThing { Name = "a" }, new NamedThing { Name = "b" }) < 0);
+
+			// Used as equality comparer before any comparison, and with a null value.
+			IEqualityComparer<NamedThing> equality = new PropertyComparer<NamedThing> { PropertyName = "Name" };
+			Assert.Equal("a".GetHashCode(), equality.GetHashCode(new NamedThing { Name = "a" }));
+			Assert.Equal(0, equality.GetHashCode(new NamedThing()));
 		}
 	}
 }
