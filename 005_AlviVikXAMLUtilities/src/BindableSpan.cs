@@ -72,7 +72,7 @@ namespace AlviVik.XAMLUtilities
 			var span = sender as BindableSpan;
 			span.Inlines.Clear();
 			if (span.Converter == null)
-				span.Inlines.AddRange(new[] { e.NewValue == null ? null : e.NewValue.ToString().ToRun() }.NonNull());
+				span.AddToEnd(e.NewValue == null ? null : e.NewValue.ToString().ToRun());
 			else
 				span.Inlines.AddRange(span.Converter(e.NewValue).EmptyIfNull().NonNull());
 		}
@@ -101,7 +101,7 @@ namespace AlviVik.XAMLUtilities
 			SetBinding(InlineDPProperty, binding);
 			Inlines.Clear();
 			if (Converter == null)
-				Inlines.AddRange(new[] { InlineDP == null ? null : InlineDP.ToString().ToRun() }.NonNull());
+				this.AddToEnd(InlineDP == null ? null : InlineDP.ToString().ToRun());
 			else
 				Inlines.AddRange(Converter(InlineDP).EmptyIfNull().NonNull());
 		}

@@ -997,18 +997,9 @@ namespace AlviVik.XAMLUtilities
                 }
                 else if (block is Table)
                 {
-                    foreach (var rowGroup in (block as Table).RowGroups)
+                    foreach (var paragraph in (block as Table).FlattenBlocks())
                     {
-                        foreach (var row in rowGroup.Rows)
-                        {
-                            foreach (var cell in row.Cells)
-                            {
-                                foreach (var paragraph in cell.FlattenBlocks())
-                                {
-                                    yield return paragraph;
-                                }
-                            }
-                        }
+                        yield return paragraph;
                     }
                 }
             }
