@@ -70,11 +70,11 @@ namespace AdventureTools.Core.ViewModel
 
         private void part_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            var x = sender as FilterPart;
+            var part = sender as FilterPart;
 
             // Only changes the part reports as relevant to filtering are re-raised as a "Filter"
             // change, so listeners re-evaluate only when matching can have changed.
-            if (x.FilterPropertyChangedEventArgs(e))
+            if (part.FilterPropertyChangedEventArgs(e))
             {
                 OnPropertyChanged("Filter");
             }
@@ -126,11 +126,11 @@ namespace AdventureTools.Core.ViewModel
         /// All parts must match: the first part that rejects stops evaluation, and an empty Parts
         /// list lets everything through.
         /// </summary>
-        protected virtual bool FilterObject(TViewType obj)
+        protected virtual bool FilterObject(TViewType view)
         {
             foreach (var item in Parts)
             {
-                if (!item.FilterObject(obj)) return false;
+                if (!item.FilterObject(view)) return false;
             }
             return true;
         }
