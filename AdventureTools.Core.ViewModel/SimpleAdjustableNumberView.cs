@@ -25,8 +25,8 @@ namespace AdventureTools.Core.ViewModel
             if (definition != null && definition.AvailableAdjustments != null)
             {
                 // Copies the base sequence so the choice field is appended after every base field.
-                var lis = new List<object>(components);
-                lis.Add(new ChoiceEditField(Model, "Adjustment")
+                var fields = new List<object>(components);
+                fields.Add(new ChoiceEditField(Model, "Adjustment")
                     {
                         Choices = definition.AvailableAdjustments,
                         DisplayMemberPath = "DisplayName"
@@ -36,7 +36,7 @@ namespace AdventureTools.Core.ViewModel
                 return new object[]
                 {
                     new GroupEditView( Model)
-                        { ItemFields = lis, ItemsPanel = new ItemsPanelTemplate(TemplateHelpers.Uniform(null, 1)) },
+                        { ItemFields = fields, ItemsPanel = new ItemsPanelTemplate(TemplateHelpers.Uniform(null, 1)) },
                 };
             }
             else
