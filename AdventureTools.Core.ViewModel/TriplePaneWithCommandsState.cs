@@ -55,11 +55,11 @@ namespace AdventureTools.Core.ViewModel
         /// </summary>
         protected void UpdateLeftPaneHost()
         {
-            var LeftPaneWrapper = LeftPane as IWrapperViewModel;
+            var leftPaneWrapper = LeftPane as IWrapperViewModel;
 
-            if (LeftPaneWrapper != null)
+            if (leftPaneWrapper != null)
             {
-                LeftPaneHost = LeftPaneWrapper.FindBottomModel();
+                LeftPaneHost = leftPaneWrapper.FindBottomModel();
             }
             else
             {
