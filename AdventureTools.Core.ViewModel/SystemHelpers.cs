@@ -13,9 +13,7 @@ namespace AdventureTools.Core.ViewModel
 			{
 				// Takes the text between the first pair of double quotes in the handler command; if
 				// the key or its default value is absent, or the command has no quotes, this throws.
-				string key = ((string)keyHandle.GetValue(null, null)).Split('"')[1];
-
-				return key;
+				return ((string)keyHandle.GetValue(null, null)).Split('"')[1];
 			}
 		}
 	}
