@@ -31,7 +31,7 @@ namespace AlviVik.XAMLUtilities
 		{
 			add
 			{
-				var handler2 = this.propertyChanged;
+				var handler = this.propertyChanged;
 				PropertyChangedEventHandler oldHandler;
 				PropertyChangedEventHandler newHandler;
 
@@ -39,23 +39,23 @@ namespace AlviVik.XAMLUtilities
 				// and the swap, CompareExchange returns that newer list and the combine is retried
 				// on it, so no subscription is lost.
 				do {
-					oldHandler = handler2;
+					oldHandler = handler;
 					newHandler = (PropertyChangedEventHandler) Delegate.Combine(oldHandler, value);
-					handler2 = Interlocked.CompareExchange(ref this.propertyChanged, newHandler, oldHandler);
-				} while (handler2 != oldHandler);
+					handler = Interlocked.CompareExchange(ref this.propertyChanged, newHandler, oldHandler);
+				} while (handler != oldHandler);
 			}
 
 			remove
 			{
-				var handler2 = this.propertyChanged;
+				var handler = this.propertyChanged;
 				PropertyChangedEventHandler oldHandler;
 				PropertyChangedEventHandler newHandler;
 
 				do {
-					oldHandler = handler2;
+					oldHandler = handler;
 					newHandler = (PropertyChangedEventHandler) Delegate.Remove(oldHandler, value);
-					handler2 = Interlocked.CompareExchange(ref this.propertyChanged, newHandler, oldHandler);
-				} while (handler2 != oldHandler);
+					handler = Interlocked.CompareExchange(ref this.propertyChanged, newHandler, oldHandler);
+				} while (handler != oldHandler);
 			}
 		}
 
