@@ -390,14 +390,14 @@ namespace AlviVik.XAMLUtilities
                 {
                     foreach (TElementType element in list)
                     {
-                        IStoredModelObject obj = (IStoredModelObject)element;
-                        obj.IsOfficial = true;
+                        IStoredModelObject stored = (IStoredModelObject)element;
+                        stored.IsOfficial = true;
                     }
 
-                    IEnumerable<TElementType> results2 = DeserializeList(false);
-                    if (results2 != null)
+                    IEnumerable<TElementType> customResults = DeserializeList(false);
+                    if (customResults != null)
                     {
-                        list.AddRange(results2);
+                        list.AddRange(customResults);
                     }
                 }
 
@@ -604,8 +604,8 @@ namespace AlviVik.XAMLUtilities
         /// </summary>
         public void LoadBody(object owner)
         {
-            IIndexable obj = owner as IIndexable;
-            IIndexable rootOwner = obj.OwningIndexable;
+            IIndexable indexable = owner as IIndexable;
+            IIndexable rootOwner = indexable.OwningIndexable;
             bool useOfficial = true;
             IStoredModelObject stored = rootOwner as IStoredModelObject;
             if (stored != null)
@@ -634,7 +634,7 @@ namespace AlviVik.XAMLUtilities
                 });
                 return;
             }
-            obj.IsBodyLoaded = true;
+            indexable.IsBodyLoaded = true;
         }
         #endregion
     }
