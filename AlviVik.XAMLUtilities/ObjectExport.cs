@@ -29,8 +29,8 @@ namespace AlviVik.XAMLUtilities
       var ret = new DataObject(ObjectFormat.Name, exportedObject);
       if (exportedObject is ICreateSummary)
       {
-        var iexp = exportedObject as ICreateSummary;
-        var flowDocument = iexp.GetExportDocument(new SummaryOptions(SummaryMode.Export), width);
+        var summary = exportedObject as ICreateSummary;
+        var flowDocument = summary.GetExportDocument(new SummaryOptions(SummaryMode.Export), width);
 
         if (formats.Contains(DataFormats.Rtf))
         {

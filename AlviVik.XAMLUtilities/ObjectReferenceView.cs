@@ -158,9 +158,9 @@ namespace AlviVik.XAMLUtilities
         /// </summary>
         private string ConvertObjectToString(object o)
         {
-            TObjectType view = o as TObjectType;
-            if (view != null)
-                return view.Name;
+            TObjectType item = o as TObjectType;
+            if (item != null)
+                return item.Name;
             return null;
         }
 

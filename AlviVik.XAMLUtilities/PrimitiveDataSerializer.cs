@@ -18,10 +18,10 @@ namespace AlviVik.XAMLUtilities
 		{
 			string text = null;
 			// Byte arrays are written as Base64 and read back with Convert.FromBase64String.
-			byte[] array = data as byte[];
-			if (array != null)
+			byte[] bytes = data as byte[];
+			if (bytes != null)
 			{
-				text = Convert.ToBase64String(array);
+				text = Convert.ToBase64String(bytes);
 			}
 			else if (data != null)
 			{

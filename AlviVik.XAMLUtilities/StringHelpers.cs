@@ -341,10 +341,10 @@ namespace AlviVik.XAMLUtilities
 				return (i as Run).Text;
 			if (i is Span)
 			{
-				string sinrt = string.Empty;
+				string text = string.Empty;
 				foreach (Inline inl in (i as Span).Inlines)
-					sinrt += inl.GetString();
-				return sinrt;
+					text += inl.GetString();
+				return text;
 			}
 			return string.Format("Unsuppported type {0}", i.GetType());
 		}

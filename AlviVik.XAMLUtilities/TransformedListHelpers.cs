@@ -48,14 +48,14 @@ namespace AlviVik.XAMLUtilities
 			Section section = new Section();
 			section.SetBlockContents(list.Transform<Block>((o,old)=>
 				{
-					var newObje = transform(o);
-					if (newObje != null)
+					var block = transform(o);
+					if (block != null)
 					{
 						// Storing the source object on the block lets the reverse mapping recover
 						// it.
-						newObje.SetValue(Block.DataContextProperty, o);
+						block.SetValue(Block.DataContextProperty, o);
 					}
-					return newObje;
+					return block;
 				},
 				(o, old) => o.GetValue(Block.DataContextProperty)));
 			// The section is shown only while the list has items.

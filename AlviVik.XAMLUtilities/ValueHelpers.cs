@@ -58,8 +58,8 @@ namespace AlviVik.XAMLUtilities
         /// </summary>
         private static void PushValue(PropertyUpdatePropertyData sourceProperty, INotifyPropertyChanged sourceObject, PropertyUpdatePropertyData targetProperty, INotifyPropertyChanged targetObject)
         {
-            object val = sourceProperty.Property.GetValue(sourceObject, null);
-            targetProperty.Property.SetValue(targetObject, val, null);
+            object value = sourceProperty.Property.GetValue(sourceObject, null);
+            targetProperty.Property.SetValue(targetObject, value, null);
         }
     }
 }

@@ -106,10 +106,10 @@ namespace AlviVik.XAMLUtilities {
       if (factory != null) {
         return factory;
       }
-      Func<object, IViewModelOwnershipContext, IViewModelFactory> foundType;
-      if ((context != null && registeredViewModelFactories.TryGetValue(context.GetType(), out foundType)) ||
-          (model != null && registeredViewModelFactories.TryGetValue(model.GetType(), out foundType))) {
-        return foundType(model, context);
+      Func<object, IViewModelOwnershipContext, IViewModelFactory> factoryCreator;
+      if ((context != null && registeredViewModelFactories.TryGetValue(context.GetType(), out factoryCreator)) ||
+          (model != null && registeredViewModelFactories.TryGetValue(model.GetType(), out factoryCreator))) {
+        return factoryCreator(model, context);
       }
       return null;
     }

@@ -45,18 +45,18 @@ namespace AlviVik.XAMLUtilities {
     /// first registration's handler fires. Counts go 0 → 1 on the first add, then 1 → 2, and so on.
     /// </summary>
     private static IEventListener RegisterListener<TEventArgs>(EventKey key, EventListenerHandler<TEventArgs> handler) where TEventArgs : EventArgs {
-      var l = GetExistingListener<TEventArgs>(key);
+      var entry = GetExistingListener<TEventArgs>(key);
       IEventListener listener;
-      if (!l.HasValue) {
+      if (!entry.HasValue) {
         var el = new EventListener<TEventArgs>(handler);
         el.Key = key;
         listener = el;
-        l = new KeyValuePair<int, IEventListener>(0, el);
+        entry = new KeyValuePair<int, IEventListener>(0, el);
       }
       else {
-        listener = l.Value.Value;
+        listener = entry.Value.Value;
       }
-      activeListeners[key] = new KeyValuePair<int, IEventListener>(l.Value.Key + 1, listener);
+      activeListeners[key] = new KeyValuePair<int, IEventListener>(entry.Value.Key + 1, listener);
       return listener;
     }
 
