@@ -120,7 +120,7 @@ namespace AlviVik.XAMLUtilities
       get { throw new NotSupportedException(); }
     }
 
-    public void AcceptFileDrop(string[] str_array)
+    public void AcceptFileDrop(string[] fileNames)
     {
       throw new NotSupportedException();
     }

@@ -111,7 +111,7 @@ namespace AlviVik.XAMLUtilities
 			get { return Model; }
 		}
 
-		public virtual void AcceptFileDrop(string[] str_array)
+		public virtual void AcceptFileDrop(string[] fileNames)
 		{
 		}
 
