@@ -51,7 +51,7 @@ namespace AlviVik.XAMLUtilities
             // written as a class, forces a tag even when CheckRequireTag says none is needed.
             var properties = GetSerializableProperties(obj, context);
 
-            if (IsEmpty((TElementType)obj))
+            if (IsEmpty(obj))
                 return;
 
             Style style = obj.GetValue(FrameworkElement.StyleProperty) as Style;
@@ -109,7 +109,7 @@ namespace AlviVik.XAMLUtilities
                          select new
                                 {
                                     data,
-                                    interimValue = ((DependencyObject)obj).GetValue(property)
+                                    interimValue = obj.GetValue(property)
                                 };
 
             // Values are grouped by attribute type so that one handler combines several properties

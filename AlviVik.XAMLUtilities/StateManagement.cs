@@ -206,8 +206,8 @@ namespace AlviVik.XAMLUtilities
 
         public bool Loaded
         {
-            get => LoadedProperty.GetPropertyValue<bool>((IDataSource)this, ref _Loaded);
-            set => LoadedProperty.UpdatePropertyValue<bool>((IDataSource)this, ref _Loaded, value);
+            get => LoadedProperty.GetPropertyValue<bool>(this, ref _Loaded);
+            set => LoadedProperty.UpdatePropertyValue<bool>(this, ref _Loaded, value);
         }
 
         /// <summary>
