@@ -29,8 +29,7 @@ namespace AlviVik.XAMLUtilities
         /// </summary>
         public static double ParseFontSize(this string s)
         {
-            double value = (double)fontSizeConverter.ConvertFrom(null, CultureInfo.InvariantCulture, s);
-            return Convert.ToDouble(value, CultureInfo.InvariantCulture);
+            return (double)fontSizeConverter.ConvertFrom(null, CultureInfo.InvariantCulture, s);
         }
 
         public static double TryParseDouble(this string s, IFormatProvider ifp, double defaultValue)

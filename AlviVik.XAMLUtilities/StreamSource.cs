@@ -69,8 +69,7 @@ namespace AlviVik.XAMLUtilities
 		{
 			// Both writer kinds take ownership of the stream, so disposing the writer also closes
 			// the file.
-			XmlWriter writer = useText ? XmlWriter.Create(stream, new XmlWriterSettings { CloseOutput = true, Indent = true }) : XmlDictionaryWriter.CreateBinaryWriter(stream, null, null, true);
-			return writer;
+			return useText ? XmlWriter.Create(stream, new XmlWriterSettings { CloseOutput = true, Indent = true }) : XmlDictionaryWriter.CreateBinaryWriter(stream, null, null, true);
 		}
 	}
 

@@ -16,8 +16,7 @@ namespace AlviVik.XAMLUtilities
 	{
 		public static CollectionListeningSpan<TElementType> ToSpan<TElementType>(this ObservableList<TElementType> collection, Func<ObservableList<TElementType>, IEnumerable<Inline>> converter)
 		{
-			CollectionListeningSpan<TElementType> span = new CollectionListeningSpan<TElementType>(collection, converter);
-			return span;
+			return new CollectionListeningSpan<TElementType>(collection, converter);
 		}
 		/// <summary>
 		/// Builds a span that is rebuilt from bound values. Each string parameter is a property
