@@ -16,8 +16,7 @@ namespace AlviVik.XAMLUtilities
 	{
 		public static CollectionListeningSpan<TElementType> ToSpan<TElementType>(this ObservableList<TElementType> collection, Func<ObservableList<TElementType>, IEnumerable<Inline>> converter)
 		{
-			CollectionListeningSpan<TElementType> span = new CollectionListeningSpan<TElementType>(collection, converter);
-			return span;
+			return new CollectionListeningSpan<TElementType>(collection, converter);
 		}
 		/// <summary>
 		/// Builds a span that is rebuilt from bound values. Each string parameter is a property
@@ -341,10 +340,10 @@ namespace AlviVik.XAMLUtilities
 				return (i as Run).Text;
 			if (i is Span)
 			{
-				string sinrt = string.Empty;
+				string text = string.Empty;
 				foreach (Inline inl in (i as Span).Inlines)
-					sinrt += inl.GetString();
-				return sinrt;
+					text += inl.GetString();
+				return text;
 			}
 			return string.Format("Unsuppported type {0}", i.GetType());
 		}
