@@ -12,8 +12,7 @@ namespace AdventureTools.Monsters
         /// </summary>
         protected override string GetGroupRole(CalculatedNumber number, Monster owner)
         {
-            var role = owner.GroupRole.ReferencedID;
-            return role;
+            return owner.GroupRole.ReferencedID;
         }
 
         public override void AttachToOwnerOverride(CalculatedNumber number)
