@@ -30,13 +30,13 @@ namespace AdventureTools.Monsters
 
                     // Collects the highest relevant score of every other monster defense that has
                     // relevant abilities, ordered by modifier from lowest to highest.
-                    var orderedScores = (from m2
+                    var orderedScores = (from other
                                             in monster.Defenses.Values.Select(d => new { defense = d, definition = d.Definition as MonsterDefenseDefinition })
-                                         where m2.definition != this && m2.definition.RelevantAbilities != null
-                                         select new { m2, highest = m2.definition.GetHighestScore(monster) })
-                            .Where(m3 => m3.highest != null)
-                            .OrderBy(m3 => m3.highest.Modifier)
-                            .Select(m3 => m3.highest)
+                                         where other.definition != this && other.definition.RelevantAbilities != null
+                                         select new { other, highest = other.definition.GetHighestScore(monster) })
+                            .Where(scored => scored.highest != null)
+                            .OrderBy(scored => scored.highest.Modifier)
+                            .Select(scored => scored.highest)
                             .ToArray();
 
                     // With no other defense to compare against, no adjustment is made.
