@@ -671,7 +671,7 @@ namespace AdventureTools.Monsters
 		private ObservableList<Pair<Color, ObjectReference<Language>>> CreateCombinedLanguages()
 		{
 			var ret = new ObservableList<Pair<Color, ObjectReference<Language>>>();
-            ret.AddRange(Languages.Select((kwd) => GeneralHelpers.CreatePair(Colors.Black, kwd)));
+            ret.AddRange(Languages.Select((language) => GeneralHelpers.CreatePair(Colors.Black, language)));
 			return ret;
 		}
 
@@ -690,7 +690,7 @@ namespace AdventureTools.Monsters
 			var ret = new ObservableList<Pair<Color, ItemAndQuantity>>();
             // The pair holds the same ItemAndQuantity element that is in Items. Edits to an
             // element show in both lists; only adding or removing elements needs the rebuild.
-            ret.AddRange(Items.Select((kwd) => GeneralHelpers.CreatePair(Colors.Black, kwd)));
+            ret.AddRange(Items.Select((item) => GeneralHelpers.CreatePair(Colors.Black, item)));
 			return ret;
 		}
 
@@ -707,7 +707,7 @@ namespace AdventureTools.Monsters
 		public ObservableList<Pair<Color, SenseReference>> CreateCombinedSenses()
 		{
 			var ret = new ObservableList<Pair<Color, SenseReference>>();
-			ret.AddRange(Senses.Select((kwd) => GeneralHelpers.CreatePair(Colors.Black, kwd)));
+			ret.AddRange(Senses.Select((sense) => GeneralHelpers.CreatePair(Colors.Black, sense)));
 			return ret;
 		}
 
