@@ -8,8 +8,8 @@ namespace AdventureTools.Monsters
         {
             // The base copies the reference, and then the range is taken from the other reference.
             base.Copy(other);
-            SenseReference m = other as SenseReference;
-            Range = m.Range;
+            SenseReference otherSense = other as SenseReference;
+            Range = otherSense.Range;
         }
 
         /// <summary>
