@@ -27,7 +27,7 @@ namespace AdventureTools.Monsters
 
         #region Constructors
         public SenseReference()
-            : base((Sense)null)
+            : base(null)
         {
         }
 
