@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using AlviVik.XAMLUtilities;
-using ItemAndQuantity = AdventureTools.Core.ItemAndQuantity;
 
 namespace AdventureTools.Monsters
 {
