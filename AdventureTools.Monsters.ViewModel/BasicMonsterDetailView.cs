@@ -108,7 +108,7 @@ namespace AdventureTools.Monsters.ViewModel
             // Each edit field is given this section as its owner while the list is built, before
             // the list holds it. The basic fields are fixed, so adding, removing and resetting are
             // turned off.
-            yield return new ListViewModel("Basic Info", CreateEditFields().ForEach(vm => ((IOwnedObject)vm).Owner = this)) { ItemContainerStyleSelector = new ByKeyStyleSelector("EditListItemStyle"), AllowAddAndRemove = false, AllowReset = false };
+            yield return new ListViewModel("Basic Info", CreateEditFields().ForEach(vm => vm.Owner = this)) { ItemContainerStyleSelector = new ByKeyStyleSelector("EditListItemStyle"), AllowAddAndRemove = false, AllowReset = false };
             // New keyword views default to the first choice and accept custom entries.
             yield return new ListViewModel("Keywords",  Model.Keywords.GetViewModel<ObjectReferenceView<MonsterKeyword, Keyword>>(this, view => { view.DefaultToFirst = true; view.AllowCustom = true; }))
             { ItemContainerStyleSelector = new ByKeyStyleSelector("EditListItemStyle"), InfoObject = typeof(MonsterKeyword) };

@@ -105,11 +105,11 @@ namespace AdventureTools.Monsters.ViewModel
 		{
 			get
 			{
-				return MainLabelProperty.GetPropertyValue<Inline>((IDataSource)this, ref _MainLabel);
+				return MainLabelProperty.GetPropertyValue<Inline>(this, ref _MainLabel);
 			}
 			set
 			{
-				MainLabelProperty.UpdatePropertyValue<Inline>((IDataSource)this, ref _MainLabel, value);
+				MainLabelProperty.UpdatePropertyValue<Inline>(this, ref _MainLabel, value);
 			}
 		}
 
@@ -119,11 +119,11 @@ namespace AdventureTools.Monsters.ViewModel
 		{
 			get
 			{
-				return PreludeProperty.GetPropertyValue<Func<Inline>>((IDataSource)this, ref _Prelude);
+				return PreludeProperty.GetPropertyValue<Func<Inline>>(this, ref _Prelude);
 			}
 			set
 			{
-				PreludeProperty.UpdatePropertyValue<Func<Inline>>((IDataSource)this, ref _Prelude, value);
+				PreludeProperty.UpdatePropertyValue<Func<Inline>>(this, ref _Prelude, value);
 			}
 		}
 

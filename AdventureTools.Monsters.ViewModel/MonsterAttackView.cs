@@ -123,7 +123,7 @@ namespace AdventureTools.Monsters.ViewModel {
                     (AttackBonusView<MonsterPowerAttackNumber> view) => {
                         view.ViewID = "BorderedEdit";
                     })) {
-                    ItemContainerStyleSelector = (StyleSelector)new ByKeyStyleSelector("EditListItemStyle")
+                    ItemContainerStyleSelector = new ByKeyStyleSelector("EditListItemStyle")
             };
             yield return new SimpleEditableView("Description", new TextEditField(this.Model, "Description") { TextWrapping=TextWrapping.Wrap });
             var view = new EditView(new MonsterAttackEntryView(this.Model.Effect) { ViewID="GoldRoundedBoxBorder", Name="Effect" }) { Name = "Effect" };

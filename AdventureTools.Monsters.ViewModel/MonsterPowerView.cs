@@ -95,7 +95,7 @@ namespace AdventureTools.Monsters.ViewModel
                 if (attacks == null)
                 {
                     Attacks = new SummaryListViewModel("Attacks", Model.Attacks.GetViewModel<MonsterAttackView>(this)) { ItemContainerStyleSelector = new ByKeyStyleSelector("SummaryStyle") };
-                    ((DeleteCommand)(object)Attacks.DeleteCommand).Prompt = true;
+                    ((DeleteCommand)Attacks.DeleteCommand).Prompt = true;
                 }
                 return attacks;
             }
@@ -215,11 +215,11 @@ namespace AdventureTools.Monsters.ViewModel
         /// </summary>
         public static Block CreateSimpleEntry(IWrapperViewModel owner, string label, string path)
         {
-            return new Paragraph(StringHelpers.ToConcatenatedSpan((INotifyPropertyChanged)owner, (Func<Inline>)null, new[] { path },
-                (ConcatenatedSpanParameter)new Func<Inline>(() => new Run(string.Format("{0}: ", label)) { FontStyle = FontStyles.Italic }),
-                (ConcatenatedSpanParameter)new Func<Inline>(() => StringHelpers.ToRun((INotifyPropertyChanged)owner, path, s => ((string)s).Capitalize())),
-                (ConcatenatedSpanParameter)new Action<List<Inline>>(MarkUpFinalInlines)
-            )).BindIsVisible((INotifyPropertyChanged)owner, path);
+            return new Paragraph(StringHelpers.ToConcatenatedSpan(owner, null, new[] { path },
+                new Func<Inline>(() => new Run(string.Format("{0}: ", label)) { FontStyle = FontStyles.Italic }),
+                new Func<Inline>(() => StringHelpers.ToRun(owner, path, s => ((string)s).Capitalize())),
+                new Action<List<Inline>>(MarkUpFinalInlines)
+            )).BindIsVisible(owner, path);
         }
         public static void MarkUpFinalInlines(List<Inline> inlines)
         {
