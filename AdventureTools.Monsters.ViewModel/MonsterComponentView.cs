@@ -152,17 +152,17 @@ namespace AdventureTools.Monsters.ViewModel
 			// kind.
 			attackSpan.SetMultibinding(objs => StringHelpers.ConcatNonNull(DnDIcon.GetIconText(DnDIcon.GetAttackTypeIdentifier((bool)objs[0], (string)objs[1])), " "), new Pair<object, string>(this, "Model.IsBasic"), new Pair<object, string>(this, nameof(Type)));
 
-			var keywordSpan = StringHelpers.ToSpan(Model.Keywords, olor =>
+			var keywordSpan = StringHelpers.ToSpan(Model.Keywords, keywordReferences =>
 			{
 				var keywords = new List<Inline>();
 				// Keywords with no referenced object or an empty name are dropped, and the rest
 				// are shown in lower case.
-				IEnumerable<Inline> v = ListHelpers.NonNull(olor, r => r.ReferencedObject).Where(r => !r.ReferencedObject.Name.IsNullOrEmpty()).Select(r => StringHelpers.ToRun(r, nameof(r.ReferencedObject) + "." + nameof(r.ReferencedObject.Name), n => ((string)n).ToLower()));
+				IEnumerable<Inline> keywordRuns = ListHelpers.NonNull(keywordReferences, r => r.ReferencedObject).Where(r => !r.ReferencedObject.Name.IsNullOrEmpty()).Select(r => StringHelpers.ToRun(r, nameof(r.ReferencedObject) + "." + nameof(r.ReferencedObject.Name), n => ((string)n).ToLower()));
 				// When no keyword remains, the empty parentheses are left out altogether.
-				if (v.Count() > 0)
+				if (keywordRuns.Count() > 0)
 				{
 					keywords.Add(StringHelpers.ToRun(" ("));
-					keywords.AddRange(v.Alternate(() => StringHelpers.ToRun(", ")));
+					keywords.AddRange(keywordRuns.Alternate(() => StringHelpers.ToRun(", ")));
 					keywords.Add(StringHelpers.ToRun(")"));
 				}
 
@@ -184,13 +184,13 @@ namespace AdventureTools.Monsters.ViewModel
 
 			var specialSpan = new BindableSpan(objs =>
 			{
-				var keyword = objs[0] as string;
+				var usage = objs[0] as string;
 				var value = objs[1] as string;
 
 				var specials = new List<Inline>();
 				// The range text is shown only when the usage is "Aura", compared without regard
 				// to culture.
-				if (keyword.EqualsInvariant("Aura"))
+				if (usage.EqualsInvariant("Aura"))
 					specials.Add(new Run(value));
 
 				return specials;

@@ -67,12 +67,12 @@ namespace AdventureTools.Monsters.ViewModel
 
         public int CompareTo(object obj)
         {
-            MonsterView monsterBaseView = obj as MonsterView;
+            MonsterView other = obj as MonsterView;
             // A non-MonsterView or one with no model sorts after this one, since -1 is returned
             // whatever the argument.
-            if (monsterBaseView?.Model != null)
+            if (other?.Model != null)
             {
-                return StringComparer.CurrentCulture.Compare(Model.Name, monsterBaseView.Model.Name);
+                return StringComparer.CurrentCulture.Compare(Model.Name, other.Model.Name);
             }
             else
             {
@@ -193,9 +193,9 @@ namespace AdventureTools.Monsters.ViewModel
 
         protected override IEnumerable<object> CreateEditableComponents()
         {
-            foreach (object space in HeaderSummaryComponents.Concat(this.GetBodySummaryComponents(true)))
+            foreach (object component in HeaderSummaryComponents.Concat(this.GetBodySummaryComponents(true)))
             {
-                yield return space;
+                yield return component;
             }
         }
 
@@ -283,17 +283,17 @@ namespace AdventureTools.Monsters.ViewModel
             return FormattingHelpers.JoinEntries(() => StringHelpers.ToRun(" "), nameKeywordRun, StringHelpers.ToSpan(this.Model.CombinedKeywords, (ObservableList<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>> o) =>
                 {
                     List<Inline> result = new List<Inline>();
-                    IEnumerable<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>> length = o.Cast<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>>();
+                    IEnumerable<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>> keywords = o.Cast<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>>();
                     // The parentheses are only written when there is at least one keyword, so a
                     // monster with none shows no empty "()".
-                    if (length.Count() > 0)
+                    if (keywords.Count() > 0)
                     {
                         result.Add(StringHelpers.ToRun("("));
-                        var keywordsArray = new BindableRun();
+                        var keywordNames = new BindableRun();
                         // Unresolved bindings come through as UnsetValue and are removed before
                         // joining; duplicate names are shown once.
-                        keywordsArray.SetMultibinding(strs => string.Join(", ", ListHelpers.Except(strs, new object[] { DependencyProperty.UnsetValue }).Cast<string>().Distinct().ToArray()).ToLower(), length.Select(p => new Pair<object, string>(p.Second, "ReferencedObject.Name")).ToArray());
-                        result.Add(keywordsArray);
+                        keywordNames.SetMultibinding(strs => string.Join(", ", ListHelpers.Except(strs, new object[] { DependencyProperty.UnsetValue }).Cast<string>().Distinct().ToArray()).ToLower(), keywords.Select(p => new Pair<object, string>(p.Second, "ReferencedObject.Name")).ToArray());
+                        result.Add(keywordNames);
                         result.Add(StringHelpers.ToRun(")"));
                     }
                     return result;
