@@ -225,9 +225,9 @@ namespace AdventureTools.Monsters.ViewModel
         {
             if (inlines.Count != 0)
             {
-                string destinationText = new TextRange(inlines[inlines.Count - 1].ContentStart, inlines[inlines.Count - 1].ContentEnd).Text;
+                string lastText = new TextRange(inlines[inlines.Count - 1].ContentStart, inlines[inlines.Count - 1].ContentEnd).Text;
                 // A final run that is empty gets no period.
-                if (destinationText.Length > 0 && destinationText[destinationText.Length - 1] != '.')
+                if (lastText.Length > 0 && lastText[lastText.Length - 1] != '.')
                 { // Block entries get a closing period unless they already end with one
                     inlines.Add(new Run("."));
                 }

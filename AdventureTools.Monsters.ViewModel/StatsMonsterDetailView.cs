@@ -182,7 +182,7 @@ namespace AdventureTools.Monsters.ViewModel
 				ret.SetMultibinding(
 				delegate(object[] o)
 				{
-					var ret1=new List<Inline>();
+					var inlines=new List<Inline>();
 
 					var skillNumberCollection=o[0] as AdventureTools.Core.CalculatedNumberCollection;
 					IEnumerable<Inline> skills;
@@ -211,8 +211,8 @@ namespace AdventureTools.Monsters.ViewModel
 					// table is hidden so no empty grey band is drawn.
 					if (skills.Count()>0)
 					{
-						ret1.Add(new Bold(StringHelpers.ToRun("Skills ")));
-						ret1.AddRange(skills.Alternate(()=>StringHelpers.ToRun(", ")));
+						inlines.Add(new Bold(StringHelpers.ToRun("Skills ")));
+						inlines.AddRange(skills.Alternate(()=>StringHelpers.ToRun(", ")));
 						FormattingHelpers.SetIsVisible(table,true);
 					}
 					else
@@ -220,7 +220,7 @@ namespace AdventureTools.Monsters.ViewModel
 						FormattingHelpers.SetIsVisible(table,false);
 					}
 
-					return ret1;
+					return inlines;
 				},new[] {new Pair<object,string>(this,"Model."+nameof(Model.Skills)),
 				new Pair<object,string>(this,nameof(Model)+"."+nameof(Model.TemplateApplications))}.
 				Concat(skillNumbers.Select((SkillNumber number)=>new Pair<object,string>(number,"CalculatedValue"))).ToArray());
@@ -279,10 +279,10 @@ namespace AdventureTools.Monsters.ViewModel
 		{
 			bool verbose=false;
 			return Model.CombinedItems.ToSpan(
-				delegate(ObservableList<Pair<Color,ItemAndQuantity>> _list)
+				delegate(ObservableList<Pair<Color,ItemAndQuantity>> combinedItems)
 				{
 					var ret=new List<Inline>();
-					var items=_list.Cast<Pair<Color,ItemAndQuantity>>();
+					var items=combinedItems.Cast<Pair<Color,ItemAndQuantity>>();
 					if (items.Count()>0)
 					{
 						ret.Add(new Bold(StringHelpers.ToRun("Equipment ")));

@@ -77,7 +77,7 @@ namespace AdventureTools.Monsters.ViewModel
             // Each field view gets this view as its owner before it goes into the list. The list
             // is fixed, with no add, remove or reset.
             ListViewModel lvm = new ListViewModel( "Details",
-                ListHelpers.ForEach<IViewModel>( CreateEditFields(), owner => owner.Owner = this )
+                ListHelpers.ForEach<IViewModel>( CreateEditFields(), field => field.Owner = this )
                 ) { ItemContainerStyleSelector = new ByKeyStyleSelector( "EditListItemStyle" ), AllowAddAndRemove = false, AllowReset = false };
 
             yield return lvm;
@@ -238,15 +238,15 @@ namespace AdventureTools.Monsters.ViewModel
         {
             // Immunities, resistances and vulnerabilities share one paragraph. Each inline
             // supplies its own header and "; " lead-in, so the three stay in this order.
-            var phishToBind = new Paragraph( new Span() { Inlines = { CreateImmunitiesInline( options ), CreateVulnerabilityInline( "Resist", Model.CombinedResistances, Model.CombinedImmunities, options ), CreateVulnerabilityInline( "Vulnerability", Model.CombinedWeaknesses, Model.CombinedResistances, options, Model.CombinedImmunities ) } } );
+            var paragraph = new Paragraph( new Span() { Inlines = { CreateImmunitiesInline( options ), CreateVulnerabilityInline( "Resist", Model.CombinedResistances, Model.CombinedImmunities, options ), CreateVulnerabilityInline( "Vulnerability", Model.CombinedWeaknesses, Model.CombinedResistances, options, Model.CombinedImmunities ) } } );
             // The paragraph is shown only while at least one of the three combined lists has
             // items, which avoids an empty line in the stat block.
-            return phishToBind.BindIsVisible( this, "Model." + nameof( Model.CombinedResistances ) + ".Count", "Model." + nameof( Model.CombinedWeaknesses ) + ".Count", "Model." + nameof( Model.CombinedImmunities ) + ".Count" );
+            return paragraph.BindIsVisible( this, "Model." + nameof( Model.CombinedResistances ) + ".Count", "Model." + nameof( Model.CombinedWeaknesses ) + ".Count", "Model." + nameof( Model.CombinedImmunities ) + ".Count" );
         }
 
-        private Inline CreateVulnerabilityInline(string header, ObservableList<CreatureSusceptibility<PowerKeyword>> _list, IObservableList precedingList, SummaryOptions options, params IObservableList[] earlierLists)
+        private Inline CreateVulnerabilityInline(string header, ObservableList<CreatureSusceptibility<PowerKeyword>> susceptibilities, IObservableList precedingList, SummaryOptions options, params IObservableList[] earlierLists)
         {
-            return _list.ToSpan( o =>
+            return susceptibilities.ToSpan( o =>
             {
                 var list = o;
                 List<Inline> runs = new List<Inline>();
@@ -287,7 +287,7 @@ namespace AdventureTools.Monsters.ViewModel
         private Block CreateRegenerationLine(SummaryOptions options)
         {
             // regeneration 
-            var phishToBind = new Paragraph(
+            var paragraph = new Paragraph(
                 "Regeneration".Header(
                     FormattingHelpers.JoinEntries( () => new Run( " " ),
                         this.ToRun( $"Model.{nameof( Model.CombinedRegeneration )}.CalculatedValue" ),
@@ -296,7 +296,7 @@ namespace AdventureTools.Monsters.ViewModel
                     )
                 );
 
-            return phishToBind.BindIsVisible( this, $"Model.{nameof(Model.CombinedRegeneration)}.CalculatedValue" );
+            return paragraph.BindIsVisible( this, $"Model.{nameof(Model.CombinedRegeneration)}.CalculatedValue" );
         }
 
         private Inline CreateHPInline(SummaryOptions options)
