@@ -36,12 +36,11 @@ namespace AdventureTools.Monsters.ViewModel
         {
             get
             {
-                var itemView = new ObjectReferenceView<Item>(Model.Item)
+                yield return new ObjectReferenceView<Item>(Model.Item)
                 {
                     Name = "Name",
                     AllowCustom = true,
                 };
-                yield return itemView;
                 // The quantity cannot go below 1, so an entry always stands for at least one item.
                 yield return new SimpleEditableView("Quantity", new NumberEditField<int>(Model, nameof(ItemAndQuantity.Quantity))
                 {
@@ -52,12 +51,11 @@ namespace AdventureTools.Monsters.ViewModel
 
         protected override IEnumerable<object> CreateEditableComponents()
         {
-            var groupEditView = new GroupEditView(Model)
+            yield return new GroupEditView(Model)
             {
                 ItemFields = ItemEditFields,
                 ItemsPanel = new ItemsPanelTemplate(TemplateHelpers.Uniform(rows: 1)),
             };
-            yield return groupEditView;
         }
     }
 }

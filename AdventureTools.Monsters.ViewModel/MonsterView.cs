@@ -36,9 +36,8 @@ namespace AdventureTools.Monsters.ViewModel
 
         public static GridView CreateMonsterListGrid()
         {
-            GridView view = new GridView { Columns = { GridHelpers.BasicColumn("Name", "ModelName"), GridHelpers.BasicColumn("Level", "ModelLevel"), GridHelpers.BasicColumn("Role", "RoleName"), GridHelpers.BasicColumn("Secondary Role", "GroupRole")
+            return new GridView { Columns = { GridHelpers.BasicColumn("Name", "ModelName"), GridHelpers.BasicColumn("Level", "ModelLevel"), GridHelpers.BasicColumn("Role", "RoleName"), GridHelpers.BasicColumn("Secondary Role", "GroupRole")
                                        } };
-            return view;
         }
 
         protected override void Model_Changed(PropertyChangedEventArgs e)

@@ -76,11 +76,9 @@ namespace AdventureTools.Monsters.ViewModel
         {
             // Each field view gets this view as its owner before it goes into the list. The list
             // is fixed, with no add, remove or reset.
-            ListViewModel lvm = new ListViewModel( "Details",
+            yield return new ListViewModel( "Details",
                 ListHelpers.ForEach<IViewModel>( CreateEditFields(), field => field.Owner = this )
                 ) { ItemContainerStyleSelector = new ByKeyStyleSelector( "EditListItemStyle" ), AllowAddAndRemove = false, AllowReset = false };
-
-            yield return lvm;
             // senses
             yield return new ListViewModel( "Senses",
                 TransformedListHelpers.GetViewModel<SenseReferenceView>( Model.Senses, this, view => { view.DefaultToFirst = true; view.AllowCustom = true; } )
@@ -221,9 +219,8 @@ namespace AdventureTools.Monsters.ViewModel
 
         private Inline CreateImmunitiesInline( SummaryOptions options )
         {
-            return Model.CombinedImmunities.ToSpan( o =>
+            return Model.CombinedImmunities.ToSpan( list =>
             {
-                var list = o;
                 List<Inline> runs = new List<Inline>();
                 if ( list.Count > 0 )
                 {
@@ -246,9 +243,8 @@ namespace AdventureTools.Monsters.ViewModel
 
         private Inline CreateVulnerabilityInline(string header, ObservableList<CreatureSusceptibility<PowerKeyword>> susceptibilities, IObservableList precedingList, SummaryOptions options, params IObservableList[] earlierLists)
         {
-            return susceptibilities.ToSpan( o =>
+            return susceptibilities.ToSpan( list =>
             {
-                var list = o;
                 List<Inline> runs = new List<Inline>();
 
                 if ( list.Count > 0 )
