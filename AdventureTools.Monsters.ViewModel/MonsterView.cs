@@ -279,10 +279,9 @@ namespace AdventureTools.Monsters.ViewModel
                 new Pair<object, string>(this.Model, "CombinedOrigin.ReferencedObject.Name"),
                 new Pair<object, string>(this.Model, "Type.ReferencedObject.Name"));
 
-            return FormattingHelpers.JoinEntries(() => StringHelpers.ToRun(" "), nameKeywordRun, StringHelpers.ToSpan(this.Model.CombinedKeywords, (ObservableList<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>> o) =>
+            return FormattingHelpers.JoinEntries(() => StringHelpers.ToRun(" "), nameKeywordRun, StringHelpers.ToSpan(this.Model.CombinedKeywords, (ObservableList<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>> keywords) =>
                 {
                     List<Inline> result = new List<Inline>();
-                    IEnumerable<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>> keywords = o.Cast<Pair<Color, ObjectReference<MonsterKeyword, Keyword>>>();
                     // The parentheses are only written when there is at least one keyword, so a
                     // monster with none shows no empty "()".
                     if (keywords.Count() > 0)

@@ -233,11 +233,10 @@ namespace AdventureTools.Monsters.ViewModel
 		{
 			bool verbose=false;
 			return Model.CombinedLanguages.ToSpan(
-				delegate(ObservableList<Pair<Color,ObjectReference<Language>>> o)
+				delegate(ObservableList<Pair<Color,ObjectReference<Language>>> combinedLanguages)
 				{
 					var ret=new List<Inline>();
 
-					var combinedLanguages=o.Cast<Pair<Color,ObjectReference<Language>>>();
 					// Non-breaking spaces keep the gap before the label from collapsing when it
 					// follows the alignment entry.
 					ret.Add(new Bold(StringHelpers.ToRun("\u00A0\u00A0\u00A0\u00A0\u00A0Languages ")));
@@ -279,10 +278,9 @@ namespace AdventureTools.Monsters.ViewModel
 		{
 			bool verbose=false;
 			return Model.CombinedItems.ToSpan(
-				delegate(ObservableList<Pair<Color,ItemAndQuantity>> combinedItems)
+				delegate(ObservableList<Pair<Color,ItemAndQuantity>> items)
 				{
 					var ret=new List<Inline>();
-					var items=combinedItems.Cast<Pair<Color,ItemAndQuantity>>();
 					if (items.Count()>0)
 					{
 						ret.Add(new Bold(StringHelpers.ToRun("Equipment ")));

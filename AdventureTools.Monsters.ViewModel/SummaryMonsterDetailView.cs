@@ -310,9 +310,8 @@ namespace AdventureTools.Monsters.ViewModel
 
         private Inline CreateSensesInline(SummaryOptions options)
         {
-            return Model.CombinedSenses.ToSpan( o =>
+            return Model.CombinedSenses.ToSpan( list =>
             {
-                var list = o.Cast<Pair<Color, SenseReference>>();
                 List<Inline> runs = new List<Inline>();
                 
 																BindableRun nameBinding = new BindableRun();
