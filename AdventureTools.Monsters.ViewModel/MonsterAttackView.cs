@@ -77,7 +77,7 @@ namespace AdventureTools.Monsters.ViewModel {
             // switches HasAttackBonuses and the labels that depend on it.
             WeakEventHelpers.AddCollectionChangedListener(this.Model.AttackBonuses,
                 new EventKey(true, this, this.Model.AttackBonuses),
-                (a, b, c) => {
+                (sender, key, e) => {
                     HasAttackBonusesProperty.InvalidateProperty(this);
                 }
             );

@@ -174,12 +174,12 @@ namespace AdventureTools.Monsters.ViewModel
 			// the languages and equipment builders.
 			bool verbose=false;
 			{
-				BindableSpan ret=new BindableSpan();
+				BindableSpan skillsSpan=new BindableSpan();
 				// This list is used only to subscribe to each skill's CalculatedValue, so the line
 				// is rebuilt whenever any single skill value changes.
 				IEnumerable<SkillNumber> skillNumbers=ModelRoots<CoreData>.Instance.CalculatedNumberDefinitions.OfType<SkillDefinition>().OrderBy((SkillDefinition s)=>s.Name).Select((skill)=>Model.Skills[skill] as SkillNumber);
-				Table table=FormattingHelpers.ToTable(new Paragraph(ret));
-				ret.SetMultibinding(
+				Table table=FormattingHelpers.ToTable(new Paragraph(skillsSpan));
+				skillsSpan.SetMultibinding(
 				delegate(object[] o)
 				{
 					var inlines=new List<Inline>();
