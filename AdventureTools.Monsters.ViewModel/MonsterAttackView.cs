@@ -77,7 +77,7 @@ namespace AdventureTools.Monsters.ViewModel {
             // switches HasAttackBonuses and the labels that depend on it.
             WeakEventHelpers.AddCollectionChangedListener(this.Model.AttackBonuses,
                 new EventKey(true, this, this.Model.AttackBonuses),
-                (a, b, c) => {
+                (sender, key, e) => {
                     HasAttackBonusesProperty.InvalidateProperty(this);
                 }
             );
@@ -123,7 +123,7 @@ namespace AdventureTools.Monsters.ViewModel {
                     (AttackBonusView<MonsterPowerAttackNumber> view) => {
                         view.ViewID = "BorderedEdit";
                     })) {
-                    ItemContainerStyleSelector = (StyleSelector)new ByKeyStyleSelector("EditListItemStyle")
+                    ItemContainerStyleSelector = new ByKeyStyleSelector("EditListItemStyle")
             };
             yield return new SimpleEditableView("Description", new TextEditField(this.Model, "Description") { TextWrapping=TextWrapping.Wrap });
             var view = new EditView(new MonsterAttackEntryView(this.Model.Effect) { ViewID="GoldRoundedBoxBorder", Name="Effect" }) { Name = "Effect" };

@@ -174,15 +174,15 @@ namespace AdventureTools.Monsters.ViewModel
 			// the languages and equipment builders.
 			bool verbose=false;
 			{
-				BindableSpan ret=new BindableSpan();
+				BindableSpan skillsSpan=new BindableSpan();
 				// This list is used only to subscribe to each skill's CalculatedValue, so the line
 				// is rebuilt whenever any single skill value changes.
 				IEnumerable<SkillNumber> skillNumbers=ModelRoots<CoreData>.Instance.CalculatedNumberDefinitions.OfType<SkillDefinition>().OrderBy((SkillDefinition s)=>s.Name).Select((skill)=>Model.Skills[skill] as SkillNumber);
-				Table table=FormattingHelpers.ToTable(new Paragraph(ret));
-				ret.SetMultibinding(
+				Table table=FormattingHelpers.ToTable(new Paragraph(skillsSpan));
+				skillsSpan.SetMultibinding(
 				delegate(object[] o)
 				{
-					var ret1=new List<Inline>();
+					var inlines=new List<Inline>();
 
 					var skillNumberCollection=o[0] as AdventureTools.Core.CalculatedNumberCollection;
 					IEnumerable<Inline> skills;
@@ -211,8 +211,8 @@ namespace AdventureTools.Monsters.ViewModel
 					// table is hidden so no empty grey band is drawn.
 					if (skills.Count()>0)
 					{
-						ret1.Add(new Bold(StringHelpers.ToRun("Skills ")));
-						ret1.AddRange(skills.Alternate(()=>StringHelpers.ToRun(", ")));
+						inlines.Add(new Bold(StringHelpers.ToRun("Skills ")));
+						inlines.AddRange(skills.Alternate(()=>StringHelpers.ToRun(", ")));
 						FormattingHelpers.SetIsVisible(table,true);
 					}
 					else
@@ -220,7 +220,7 @@ namespace AdventureTools.Monsters.ViewModel
 						FormattingHelpers.SetIsVisible(table,false);
 					}
 
-					return ret1;
+					return inlines;
 				},new[] {new Pair<object,string>(this,"Model."+nameof(Model.Skills)),
 				new Pair<object,string>(this,nameof(Model)+"."+nameof(Model.TemplateApplications))}.
 				Concat(skillNumbers.Select((SkillNumber number)=>new Pair<object,string>(number,"CalculatedValue"))).ToArray());
@@ -233,11 +233,10 @@ namespace AdventureTools.Monsters.ViewModel
 		{
 			bool verbose=false;
 			return Model.CombinedLanguages.ToSpan(
-				delegate(ObservableList<Pair<Color,ObjectReference<Language>>> o)
+				delegate(ObservableList<Pair<Color,ObjectReference<Language>>> combinedLanguages)
 				{
 					var ret=new List<Inline>();
 
-					var combinedLanguages=o.Cast<Pair<Color,ObjectReference<Language>>>();
 					// Non-breaking spaces keep the gap before the label from collapsing when it
 					// follows the alignment entry.
 					ret.Add(new Bold(StringHelpers.ToRun("\u00A0\u00A0\u00A0\u00A0\u00A0Languages ")));
@@ -279,10 +278,9 @@ namespace AdventureTools.Monsters.ViewModel
 		{
 			bool verbose=false;
 			return Model.CombinedItems.ToSpan(
-				delegate(ObservableList<Pair<Color,ItemAndQuantity>> _list)
+				delegate(ObservableList<Pair<Color,ItemAndQuantity>> items)
 				{
 					var ret=new List<Inline>();
-					var items=_list.Cast<Pair<Color,ItemAndQuantity>>();
 					if (items.Count()>0)
 					{
 						ret.Add(new Bold(StringHelpers.ToRun("Equipment ")));
