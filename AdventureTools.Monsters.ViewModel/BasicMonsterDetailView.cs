@@ -101,7 +101,7 @@ namespace AdventureTools.Monsters.ViewModel
         }
 
         /// <summary>
-        /// Creates the viweable(?) components for this, including editable fields.
+        /// Creates the viewable components for this, including editable fields.
         /// </summary>
         protected override IEnumerable<object> CreateEditableComponents()
         {

@@ -53,8 +53,7 @@ public class MonsterFilter : BaseUserObjectFilter<Monster, MonsterView, MonsterR
 
         });
         InitializeMonsterSpecificFilterParts(Parts);
-        // "Custom" and "Source" are presumably parts added by the base filter, since neither is
-        // added in this class.
+        // "Custom" and "Source" are parts added by the base filter.
         TopPartNames = new[] { nameof(IMonsterView.Name), "Custom", nameof(Monster.Level) };
         BottomPartNames = new[] { nameof(Monster.Role), nameof(Monster.Keywords), nameof(Monster.Size),
             nameof(Monster.Origin), "SecondaryRole", "Leader", "Source", };
