@@ -266,17 +266,17 @@ namespace AdventureTools.Core
         /// </summary>
         public virtual void Copy(object other)
         {
-            var num = other as CalculatedNumber;
+            var otherNumber = other as CalculatedNumber;
 
-            ListHelpers.Clone(num.DefaultBonus, this.DefaultBonus);
+            ListHelpers.Clone(otherNumber.DefaultBonus, this.DefaultBonus);
 
-            this.Name = num.Name;
-            this.ID = num.ID;
+            this.Name = otherNumber.Name;
+            this.ID = otherNumber.ID;
 
             // When the source never created its bonus list, this one is cleared to null rather
             // than emptied.
-            if (num._Bonuses != null)
-                ListHelpers.Clone(num.Bonuses, this.Bonuses);
+            if (otherNumber._Bonuses != null)
+                ListHelpers.Clone(otherNumber.Bonuses, this.Bonuses);
             else
                 this.Bonuses = null;
         }
