@@ -205,8 +205,8 @@ namespace AdventureTools.Core
 			{
 				return 0;
 			}
-			DamageValue table = ModelRoots<CoreData>.Instance.DamageTable.LookupValue(Level, AverageDamage.Modifier, AverageDamage.Type);
-			return table != null ? table.DiceSides : 0;
+			DamageValue tableValue = ModelRoots<CoreData>.Instance.DamageTable.LookupValue(Level, AverageDamage.Modifier, AverageDamage.Type);
+			return tableValue != null ? tableValue.DiceSides : 0;
 		}
 
 		protected void OnDiceSidesChanged()
@@ -337,8 +337,8 @@ namespace AdventureTools.Core
 		{
 			get
 			{
-				IHaveLevel namedOwner = OwnershipHelpers.GetOwner<IHaveLevel>(this);
-				return namedOwner != null ? namedOwner.Level : defaultLevel;
+				IHaveLevel leveledOwner = OwnershipHelpers.GetOwner<IHaveLevel>(this);
+				return leveledOwner != null ? leveledOwner.Level : defaultLevel;
 			}
 			set
 			{
@@ -353,8 +353,8 @@ namespace AdventureTools.Core
 		{
 			// Only the older layout has a DiceQuantity node; any other layout goes through the
 			// default path.
-			XPathNavigator DiceQuantity = reader.SelectSingleNode("DiceQuantity");
-			if (DiceQuantity == null)
+			XPathNavigator diceQuantityNode = reader.SelectSingleNode("DiceQuantity");
+			if (diceQuantityNode == null)
 			{
 				base.Deserialize(reader, data);
 				return;
@@ -363,11 +363,11 @@ namespace AdventureTools.Core
 			// intact.
 			AverageDamageNumber averageDamage = DataSerializer.DeserializeObject(reader.SelectSingleNode("AverageDamage"), null, "AverageDamage", typeof(AverageDamageNumber)) as AverageDamageNumber;
 			CalculatedNumber damageConstant = DataSerializer.DeserializeObject(reader.SelectSingleNode("DamageConstant"), null, "DamageConstant", typeof(CalculatedNumber)) as CalculatedNumber;
-			int diceQuantity = DiceQuantity.ValueAsInt;
-			XPathNavigator diceSides = reader.SelectSingleNode("DiceSides");
-			int diceSidesOut = diceSides.ValueAsInt;
+			int diceQuantity = diceQuantityNode.ValueAsInt;
+			XPathNavigator diceSidesNode = reader.SelectSingleNode("DiceSides");
+			int diceSides = diceSidesNode.ValueAsInt;
 			DamageValue damageValue = data as DamageValue;
-			damageValue.DiceSides = diceSidesOut;
+			damageValue.DiceSides = diceSides;
 			damageValue.AverageDamage.Copy(averageDamage);
 			damageValue.DamageConstant.Copy(damageConstant);
 		}
