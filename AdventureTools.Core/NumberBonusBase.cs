@@ -36,11 +36,11 @@ namespace AdventureTools.Core
 		[DependentProperty("DisplayName")]
 		[Serialize]
 		public string Name { get => name; set => this.UpdatePropertyValue<NumberBonusBase, string>(nameof(Name), ref name, value); }
-		private double val;
+		private double _Value;
 		[DependentProperty("FormulaText")]
 		[DependentProperty("DisplayValue")]
 		[Serialize]
-		public double Value { get => val; set => this.UpdatePropertyValue<NumberBonusBase, double>(nameof(Value), ref val, value); }
+		public double Value { get => _Value; set => this.UpdatePropertyValue<NumberBonusBase, double>(nameof(Value), ref _Value, value); }
 		protected virtual double GetValue(CalculatedNumber owner)
 		{
 			return Value;
@@ -49,7 +49,7 @@ namespace AdventureTools.Core
 		{
 			// By default, bonuses are applied one after another, in list order; subclasses may
 			// combine them differently.
-			return bonuses.Aggregate(previousValue, (value, number) => number.AggregateValue(owner, value));
+			return bonuses.Aggregate(previousValue, (value, bonus) => bonus.AggregateValue(owner, value));
 		}
 		private string id;
 		[Serialize]
@@ -65,10 +65,10 @@ namespace AdventureTools.Core
 		/// </summary>
 		public void Copy(object other)
 		{
-			var otherNumber = other as NumberBonusBase;
+			var otherBonus = other as NumberBonusBase;
 
-			Name = otherNumber.Name;
-			Value = otherNumber.Value;
+			Name = otherBonus.Name;
+			Value = otherBonus.Value;
 		}
 	}
 }

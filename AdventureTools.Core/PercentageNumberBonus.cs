@@ -15,9 +15,9 @@ namespace AdventureTools.Core
 		{
 			var adjustment = 1.0;
 			// Every bonus in the batch must be a PercentageNumberBonus, or the cast throws.
-			foreach (PercentageNumberBonus number in bonuses)
+			foreach (PercentageNumberBonus bonus in bonuses)
 			{
-				adjustment += number.GetValue(owner);
+				adjustment += bonus.GetValue(owner);
 			}
 			return previousValue.GetValueOrDefault() * adjustment;
 		}
