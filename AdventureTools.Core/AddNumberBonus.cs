@@ -43,8 +43,7 @@ namespace AdventureTools.Core
 		{
 			get
 			{
-				var value = base.FormulaValue;
-				return FormatTierInfo(value);
+				return FormatTierInfo(base.FormulaValue);
 			}
 		}
 		private string FormatTierInfo(string baseValue)
