@@ -46,16 +46,16 @@ namespace AdventureTools.Core
 		}
 
         /// <summary>
-        /// The other object must be the same closed generic type; otherwise otherCalcNum is null
+        /// The other object must be the same closed generic type; otherwise otherSusceptibility is null
         /// and the next line throws.
         /// </summary>
         public override void Copy(object other)
         {
             base.Copy(other);
-            var otherCalcNum = other as CreatureSusceptibility<TObjectType>;
+            var otherSusceptibility = other as CreatureSusceptibility<TObjectType>;
 			// Copied into the existing owned Amount so its owner link is kept.
-			Amount.Copy(otherCalcNum.Amount);
-			Details = otherCalcNum.Details;
+			Amount.Copy(otherSusceptibility.Amount);
+			Details = otherSusceptibility.Details;
         }
 
         public CreatureSusceptibility()

@@ -57,9 +57,9 @@ namespace AdventureTools.Core
         /// </summary>
         public void Copy(object other)
         {
-            var otherObj = other as ItemAndQuantity;
-			Item.Copy(otherObj.Item);
-			Quantity = otherObj.Quantity;
+            var otherEntry = other as ItemAndQuantity;
+			Item.Copy(otherEntry.Item);
+			Quantity = otherEntry.Quantity;
         }
     }
 }

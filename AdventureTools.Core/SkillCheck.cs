@@ -54,12 +54,12 @@ namespace AdventureTools.Core
 
 		public object Clone()
 		{
-			SkillCheck o = new SkillCheck();
+			SkillCheck copy = new SkillCheck();
 			// Each difficulty class is cloned so the copy owns its own instances; skill names are
 			// strings and are copied as-is.
-			o.DifficultyClasses.AddRange( DifficultyClasses.Select( dcn => ListHelpers.Clone(dcn) as DifficultyClass) );
-			o.Skills.AddRange( Skills );
-			return o;
+			copy.DifficultyClasses.AddRange( DifficultyClasses.Select( dcn => ListHelpers.Clone(dcn) as DifficultyClass) );
+			copy.Skills.AddRange( Skills );
+			return copy;
 		}
 	}
 }
