@@ -114,7 +114,7 @@ namespace AlviVik.XAMLUtilities
             }
             else if (inline is Run)
             {
-                ((Run)(object)inline).Foreground = brush;
+                ((Run)inline).Foreground = brush;
             }
 
             return inline;
@@ -150,7 +150,7 @@ namespace AlviVik.XAMLUtilities
             }
             else if (inline is Run)
             {
-                ((Run)(object)inline).FontSize = Size.Value;
+                ((Run)inline).FontSize = Size.Value;
             }
 
             return inline;
@@ -526,7 +526,7 @@ namespace AlviVik.XAMLUtilities
 
                         // A nested section counts only if its own rebuild left it with blocks.
                         // This is why the emptiness flip check below has to propagate upward.
-                        return GetIsVisible(b) && (!(b is Section) || ((Section)(object)b).Blocks.Count > 0);
+                        return GetIsVisible(b) && (!(b is Section) || ((Section)b).Blocks.Count > 0);
                     }).ToArray();
 
                 // A binding refreshed above can change IsVisible and rebuild this section
@@ -592,19 +592,19 @@ namespace AlviVik.XAMLUtilities
             {
                 if (sender is Paragraph)
                 {
-                    ReplaceInlines(((Paragraph)(object)sender).Inlines, newValue);
+                    ReplaceInlines(((Paragraph)sender).Inlines, newValue);
                 }
                 else if (sender is Span)
                 {
-                    ReplaceInlines(((Span)(object)sender).Inlines, newValue);
+                    ReplaceInlines(((Span)sender).Inlines, newValue);
                 }
                 else if (sender is TextBlock)
                 {
-                    ReplaceInlines(((TextBlock)(object)sender).Inlines, newValue);
+                    ReplaceInlines(((TextBlock)sender).Inlines, newValue);
                 }
                 else if (sender is ContentControl)
                 {
-                    ((ContentControl)(object)sender).Content = new TextBlock(newValue);
+                    ((ContentControl)sender).Content = new TextBlock(newValue);
                 }
             }
         }
