@@ -485,7 +485,7 @@ namespace AlviVik.XAMLUtilities
             // Records whether the section was empty before the rebuild. A parent only needs
             // rebuilding when this state flips, because the parent filters out empty child
             // sections.
-            var original = section.Blocks.Count == 0;
+            var wasEmpty = section.Blocks.Count == 0;
             section.Blocks.Clear();
 
             if (blocks != null)
@@ -538,7 +538,7 @@ namespace AlviVik.XAMLUtilities
             // When this section flips between empty and non-empty, the parent's filter result for
             // it changes, so the parent is rebuilt too. This can recurse up the chain of sections
             // that have BlockContents set.
-            if (original != (section.Blocks.Count == 0))
+            if (wasEmpty != (section.Blocks.Count == 0))
             {
                 var parent = GetParentSection(section);
                 if (parent != null && GetBlockContents(parent) != null)
