@@ -90,9 +90,7 @@ namespace AlviVik.XAMLUtilities
 			List<string> idList = ids.ToList();
 			foreach (var item in this.OfType<TType>().ToArray())
 			{
-				var local = item;
-				var idListLocal = idList;
-				string id = idListLocal.Where(s => s == local.ID).FirstOrDefault();
+				string id = idList.Where(s => s == item.ID).FirstOrDefault();
 				if (id != null)
 				{
 					populate(item, id);
