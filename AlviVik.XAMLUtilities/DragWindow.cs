@@ -36,13 +36,13 @@ namespace AlviVik.XAMLUtilities
       CreateDragDropWindow(draggedElement, data);
       _dragdropWindow.Show();
 
-      DragDropEffects de = DragDropEffects.None;
+      DragDropEffects effects = DragDropEffects.None;
       try
       {
         DragAndDrop.SetShouldShowDropCues(Application.Current.MainWindow, true);
         // DoDragDrop blocks until the drop or cancel, so all code after this runs once the drag is
         // over.
-        de = DragDrop.DoDragDrop(draggedElement, data, GetDragDropEffects());
+        effects = DragDrop.DoDragDrop(draggedElement, data, GetDragDropEffects());
       }
       catch { }
       finally
@@ -58,7 +58,7 @@ namespace AlviVik.XAMLUtilities
       DragDrop.RemoveGiveFeedbackHandler(draggedElement, DragFeedback);
 
       IsDragging = false;
-      DragFinished(de);
+      DragFinished(effects);
     }
 
     public static void StartDrag(DependencyObject draggedElement, MouseEventArgs e, DataObject data)
@@ -101,7 +101,7 @@ namespace AlviVik.XAMLUtilities
         Win32.SetWindowLong(hwnd, Win32.GWL_EXSTYLE, extendedStyle | Win32.WS_EX_LAYERED | Win32.WS_EX_TRANSPARENT);
       };
 
-      var ret = Utilities.FindAncestor(typeof(FrameworkElement), dragElement) as FrameworkElement;
+      var ancestor = Utilities.FindAncestor(typeof(FrameworkElement), dragElement) as FrameworkElement;
       FrameworkElement fe;
 
       if (dragStyleKey == null)
@@ -110,8 +110,8 @@ namespace AlviVik.XAMLUtilities
         // it, SizeToContent would give an empty window.
         fe = new Rectangle
         {
-          Width = ret.ActualWidth,
-          Height = ret.ActualHeight,
+          Width = ancestor.ActualWidth,
+          Height = ancestor.ActualHeight,
           Fill = new VisualBrush(dragElement as Visual)
         };
       }
@@ -120,7 +120,7 @@ namespace AlviVik.XAMLUtilities
         fe = new ContentControl
         {
           Content = data.GetData("Object"),
-          Width = ret.ActualWidth,
+          Width = ancestor.ActualWidth,
         };
         fe.SetResourceReference(FrameworkElement.StyleProperty, dragStyleKey);
       }
@@ -153,19 +153,19 @@ namespace AlviVik.XAMLUtilities
       }
     }
 
-    private static void DragFinished(DragDropEffects ret)
+    private static void DragFinished(DragDropEffects effects)
     {
       if (IsDragging)
       {
         DestroyDragDropWindow();
       }
-      CleanUpDrag(ret);
+      CleanUpDrag(effects);
     }
 
-    private static void CleanUpDrag(DragDropEffects ret)
+    private static void CleanUpDrag(DragDropEffects effects)
     {
       // The finish callback runs only when the drop target accepted the drag with some effect.
-      if (ret != DragDropEffects.None && dragFinishedHandler != null)
+      if (effects != DragDropEffects.None && dragFinishedHandler != null)
         dragFinishedHandler();
       dragFinishedHandler = null;
       dataObjectGetter = null;
