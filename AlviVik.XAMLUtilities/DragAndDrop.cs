@@ -486,7 +486,7 @@ namespace AlviVik.XAMLUtilities {
       bool? isVertical = Utilities.HasVerticalOrientation(itemsControl);
       // Lists whose orientation cannot be determined get no marker.
       if (isVertical != null) {
-        AdornerLayer layer = AdornerLayer.GetAdornerLayer((Visual)itemsControl);
+        AdornerLayer layer = AdornerLayer.GetAdornerLayer(itemsControl);
         insertionAdorner = new InsertionAdorner(isVertical.Value, Utilities.IsInFirstHalf(targetItemContainer, clickPosition, isVertical.Value), targetItemContainer, layer);
       }
     }
