@@ -418,7 +418,7 @@ namespace AlviVik.XAMLUtilities {
 
       // An IDragViewModel may insert itself. When it reports success, the default move or copy is
       // skipped.
-      if (draggable?.OriginalItem is IDragViewModel dragmo && dragmo.Insert(itemsControl.DataContext as ListViewModel, insertIndex)) {
+      if (draggable?.OriginalItem is IDragViewModel dragViewModel && dragViewModel.Insert(itemsControl.DataContext as ListViewModel, insertIndex)) {
         e.Handled = true;
         return;
       }
