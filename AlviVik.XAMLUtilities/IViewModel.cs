@@ -5,6 +5,6 @@ namespace AlviVik.XAMLUtilities {
   public interface IViewModel : IOwnedObject, IViewID {
     object DragModel { get; }
 
-    void AcceptFileDrop(string[] str_array);
+    void AcceptFileDrop(string[] files);
   }
 }
