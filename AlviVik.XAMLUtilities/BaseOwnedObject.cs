@@ -21,8 +21,7 @@ namespace AlviVik.XAMLUtilities
 		public BorrowedObject(TObjectType original)
 		{
 			CopiedObject = (TObjectType)ListHelpers.Clone(original, null);
-			TObjectType obj = CopiedObject;
-			obj.Owner = this;
+			CopiedObject.Owner = this;
 			lastUpdated = DateTime.Now;
 			// The listener is weak, so the original does not keep this wrapper alive.
 			WeakEventHelpers.AddPropertyChangedListener((INotifyPropertyChanged)original, new EventKey(true, this, original), string.Empty, OriginalObject_PropertyChanged);
