@@ -418,7 +418,7 @@ namespace AlviVik.XAMLUtilities {
 
       // An IDragViewModel may insert itself. When it reports success, the default move or copy is
       // skipped.
-      if (draggable?.OriginalItem is IDragViewModel dragmo && dragmo.Insert(itemsControl.DataContext as ListViewModel, insertIndex)) {
+      if (draggable?.OriginalItem is IDragViewModel dragViewModel && dragViewModel.Insert(itemsControl.DataContext as ListViewModel, insertIndex)) {
         e.Handled = true;
         return;
       }
@@ -486,7 +486,7 @@ namespace AlviVik.XAMLUtilities {
       bool? isVertical = Utilities.HasVerticalOrientation(itemsControl);
       // Lists whose orientation cannot be determined get no marker.
       if (isVertical != null) {
-        AdornerLayer layer = AdornerLayer.GetAdornerLayer((Visual)itemsControl);
+        AdornerLayer layer = AdornerLayer.GetAdornerLayer(itemsControl);
         insertionAdorner = new InsertionAdorner(isVertical.Value, Utilities.IsInFirstHalf(targetItemContainer, clickPosition, isVertical.Value), targetItemContainer, layer);
       }
     }
