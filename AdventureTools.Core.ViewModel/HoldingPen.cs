@@ -71,7 +71,7 @@ namespace AdventureTools.Core.ViewModel
         /// <summary>
         /// File drops onto the holding pen are ignored.
         /// </summary>
-        public override void AcceptFileDrop(string[] str_array)
+        public override void AcceptFileDrop(string[] fileNames)
         {
             //intentionally blank
         }

@@ -44,7 +44,7 @@ namespace AlviVik.XAMLUtilities
 
         public object DragModel => null;
 
-        public void AcceptFileDrop(string[] files) { }
+        public void AcceptFileDrop(string[] fileNames) { }
 
         protected PropertyInfo Property { get; private set; }
 

@@ -5,6 +5,6 @@ namespace AlviVik.XAMLUtilities {
   public interface IViewModel : IOwnedObject, IViewID {
     object DragModel { get; }
 
-    void AcceptFileDrop(string[] files);
+    void AcceptFileDrop(string[] fileNames);
   }
 }
