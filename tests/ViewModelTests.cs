@@ -4,7 +4,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The 002/004 view models derive from types whose signatures use PresentationCore or
+	/// The core and monster view models derive from types whose signatures use PresentationCore or
 	/// PresentationFramework (EditableViewModel.Header, Filter.BottomFieldVisibility, Monster's
 	/// colour pairs), so under Mono only the model-side rules they share can run.
 	/// </summary>
